@@ -1,0 +1,121 @@
+using System;
+using Libs;
+using Libs.Unity.Attributes;
+using MyDebuger;
+using UnityEngine;
+using Voxel.Module.Building;
+using Voxel.Script;
+using Voxel.Script.Core.Module.Building;
+
+/// <summary>
+///     Bagitem based  predefined container controller
+///   which control display the current item its bag type.
+/// </summary>
+/// <seealso cref="Libs.YcBehaviour" />
+public class BagItem : YcBehaviour
+{
+    [MonoBean] private Player _player;
+    [MonoBean] private PrefabManager _prefabManager;
+
+
+    public ItemContainer Container;
+    public ItemCountDisplay Count;
+
+
+    protected override void Awake()
+    {
+        base.Awake();
+        // Registers the builder for "BagItemContainer" prefabs once. The type string picks the
+        // item: empty gives the hand, an integer gives a block, "Kind-Name" gives an animal, plant
+        // or generic item, and anything else stays the hand.
+        PrefabLoader.SetLoaderOnce("BagItemContainer", (obj, type) =>
+        {
+            if (string.IsNullOrEmpty(type))
+            {
+                obj.GetComponent<BagItem>().Container.Current = Item.Hand;
+                obj.GetComponent<BagItem>().Container.name = "Hand";
+                obj.GetComponent<BagItem>().Count.Item = Item.Hand;
+                return;
+            }
+
+            int blockId;
+            if (int.TryParse(type, out blockId))
+            {
+                // For example, "12" becomes a block item with MetaInfo 12 and the container is
+                // named "Block-12".
+                var blockItem = new BlockItem {Info = {Type = "Block", MetaInfo = blockId}};
+                var item = blockItem;
+                obj.GetComponent<BagItem>().Container.Current = item;
+                obj.GetComponent<BagItem>().Container.name = "Block-" + type;
+                obj.GetComponent<BagItem>().Count.Item = item;
+            }
+            else
+            {
+                var tmp = type.Split("-".ToCharArray());
+
+                Item item = Item.Hand;
+                // Only an exact two-part split is used. "Foo" or "A-B-C" leave the item as the
+                // hand.
+                if (tmp.Length == 2)
+                {
+                    if (tmp[0] == "Animal")
+                    {
+                        var animal = new AnimalItem();
+                        animal.Info.Type = tmp[0];
+                        animal.Info.MetaInfoStr = tmp[1];
+                        item = animal;
+                    }
+                    else if (tmp[0] == "Plant")
+                    {
+                        Debuger.Log(_prefabManager);
+                        // The plant is looked up by name. If no plant matches, the item stays the
+                        // hand.
+                        var plants = _prefabManager.Plants.Find(plant => plant.Name == tmp[1]);
+
+
+                        if (plants != null)
+                        {
+                            item = new PlantItem
+                            {
+                                Info = new Item.ItemInfo
+                                {
+                                    Type = tmp[0],
+                                    MetaInfo = plants.Id,
+                                    MetaInfoStr = tmp[1]
+                                }
+                            };
+                        }
+                    }
+                    else
+                    {
+                        item = new Item();
+                        item.Info.Type = tmp[0];
+                        item.Info.MetaInfoStr = tmp[1];
+                    }
+                }
+
+                obj.GetComponent<BagItem>().Container.Current = item;
+                obj.GetComponent<BagItem>().Container.name = type;
+                obj.GetComponent<BagItem>().Count.Item = item;
+            }
+        });
+    }
+
+    public void Start()
+    {
+        GetComponent<UIButton>().onClick.Add(new EventDelegate(() =>
+        {
+            Debuger.Log(Container.Current.Info.MetaInfo);
+            // The item is equipped even when its count is zero. The backpack check runs
+            // afterwards, and only for non-hand items with no count left.
+            _player.Equip[_player.Equip.OnHand] = Container.Current;
+                    
+            var item = Container.Current;
+            if (item != Item.Hand && item.Count(_player)<=0)
+            {     
+                _player.Backpack.CheckItem(item);
+            }
+        }));
+    }
+
+}

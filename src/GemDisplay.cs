@@ -1,0 +1,31 @@
+using UnityEngine;
+using Libs;
+using Libs.Unity.Attributes;
+
+public class GemDisplay : YcBehaviour
+{
+	[MonoBean]
+	private Player player;
+	
+	private UILabel text;
+	
+	public void Start ()
+	{
+		text = GetComponent<UILabel>();
+		// Subscribes before the first draw so no later change is missed; OnDestroy removes this
+		// handler.
+		player.Backpack.GemChanged += UpdateText;
+		UpdateText(player.Backpack.Gem);
+	}
+	
+	private void UpdateText(int num)
+	{
+		// Appending an empty string turns the number into its decimal text.
+		text.text = num + string.Empty;
+	}
+
+	public void OnDestroy()
+	{
+		player.Backpack.GemChanged -= UpdateText;
+	}
+}

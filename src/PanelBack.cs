@@ -1,0 +1,39 @@
+using ExitGames.Collections;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Debuger = MyDebuger.Debuger;
+
+public class PanelBack : MonoBehaviour
+{
+	public static void Clean(GameObject obj)
+	{
+	}
+
+	/// <summary>
+	/// Shared by every scene object; the last opened panel is on top.
+	/// </summary>
+	public static Stack<GameObject> Panels = new Stack<GameObject>();
+
+	public static void PopPanels()
+	{
+	    // Does nothing with no panel open.
+	    if (Panels.Count == 0)
+	    {
+	        return;
+	    }
+
+	    GameObject obj = Panels.Pop();
+	    Debuger.Log(string.Format("Back {0}, PanelCount:{1}", obj.gameObject.name, Panels.Count));
+	    // Hides the panel without putting it back on the stack.
+	    obj.SetActiveRecursively(false);
+	}
+
+	// Use this for initialization
+	void Start()
+	{
+	    // Each back button clears the shared stack when it starts.
+	    Panels.Clear();
+	    GetComponent<UIButton>().onClick.Add((new EventDelegate(PopPanels)));
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+
+/// <summary>
+/// Base for pages and dialogs, carrying enable and disable events.
+/// </summary>
+public class YcGroup : MonoBehaviour
+{
+    /// <summary>
+    /// 激活时回调。
+    /// </summary>
+    public event Action AfterEnable;
+    /// <summary>
+    /// 失活时回调。
+    /// </summary>
+    public event Action AfterDisable;
+}
