@@ -2,7 +2,6 @@ using UnityEngine;
 using Voxel;
 using Voxel.Math;
 using Voxel.World;
-using Voxel.Collections;
 using Assets.Sources;
 
 /// <summary>

@@ -2,14 +2,8 @@ using System;
 using Libs;
 using Libs.Unity;
 using Libs.Unity.Attributes;
-using Libs.Unity.Protocol;
-using Libs.Unity.UIComponent;
-using Libs.Value;
-using Libs.Unity.PathFind;
 using Voxel;
-using Libs.Unity.Tween;
 using LitJson;
-using Mathematics;
 using UnityEngine;
 
 public class Platform

@@ -1,0 +1,86 @@
+using System;
+using UnityEngine;
+
+namespace Scenes
+{
+    /// <summary>
+    /// What the scene builders share: the UI root with its camera, and plain widgets.
+    /// </summary>
+    public static class SceneKit
+    {
+        public static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name, components);
+            if (parent != null)
+            {
+                go.transform.parent = parent.transform;
+                go.layer = parent.layer;
+            }
+            return go;
+        }
+
+        public static T Add<T>(GameObject parent, string name) where T : Component
+        {
+            return Child(parent, name).AddComponent<T>();
+        }
+
+        /// <summary>
+        /// NGUI's root with its orthographic camera, which delivers the typed input.
+        /// </summary>
+        public static UIRoot Ui()
+        {
+            var root = Add<UIRoot>(null, "UI Root");
+            root.gameObject.layer = LayerMask.NameToLayer("NGUI");
+            var camera = Add<Camera>(root.gameObject, "Camera");
+            camera.orthographic = true;
+            camera.orthographicSize = 1;
+            camera.transform.localPosition = new Vector3(0, 0, -10);
+            camera.gameObject.AddComponent<UICamera>();
+            return root;
+        }
+
+        public static UILabel Label(GameObject parent, string name, string text)
+        {
+            var label = Add<UILabel>(parent, name);
+            label.text = text;
+            return label;
+        }
+
+        public static UISprite Sprite(GameObject parent, string name, string sprite)
+        {
+            var s = Add<UISprite>(parent, name);
+            s.spriteName = sprite;
+            return s;
+        }
+
+        /// <summary>
+        /// A button named for what it does, with its collider, background sprite and caption.
+        /// </summary>
+        public static UIButton Button(GameObject parent, string name)
+        {
+            var go = Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<UISprite>().spriteName = "button";
+            Label(go, "Label", name);
+            return go.AddComponent<UIButton>();
+        }
+
+        /// <summary>
+        /// A button wired to a method of target, as the scene named it.
+        /// </summary>
+        public static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
+        {
+            var button = Button(parent, name);
+            button.onClick.Add(new EventDelegate(target, method));
+            return button;
+        }
+
+        public static UIProgressBar Bar(GameObject parent, string name)
+        {
+            var bar = Add<UIProgressBar>(parent, name);
+            bar.foregroundWidget = Sprite(bar.gameObject, "Foreground", "bar");
+            bar.value = 0;
+            return bar;
+        }
+    }
+}

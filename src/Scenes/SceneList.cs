@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace Scenes
+{
+    /// <summary>
+    /// The scenes the scripts load by name, each made by its builder.
+    /// </summary>
+    public static class SceneList
+    {
+        public const string First = "begin";
+
+        public static void Register()
+        {
+            Engine.RegisterScene("begin", BeginScene.Build);
+            Engine.RegisterScene("welcome", WelcomeScene.Build);
+            Engine.RegisterScene("start", StartScene.Build);
+            Engine.RegisterScene("game", GameScene.Build);
+        }
+    }
+}

@@ -1,0 +1,226 @@
+// Stand-in for Unity's physics (the Unity engine is not here), plain: a Rigidbody moves by its
+// velocity (and gravity) each fixed step and is pushed out of active colliders along the axis it
+// moved; triggers get OnTriggerEnter/Stay/Exit; raycasts answer from active colliders' bounds.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    [Flags]
+    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126 }
+    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity, angularVelocity;
+        public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
+        public float mass = 1, drag, angularDrag = 0.05f;
+        public RigidbodyConstraints constraints;
+        public RigidbodyInterpolation interpolation;
+        public CollisionDetectionMode collisionDetectionMode;
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: velocity += force * Time.fixedDeltaTime / mass; break;
+                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: velocity += force / mass; break;
+                default: velocity += force; break;
+            }
+        }
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
+        public void MovePosition(Vector3 p) { transform.position = p; }
+        public void MoveRotation(Quaternion q) { transform.rotation = q; }
+        public void Sleep() { velocity = Vector3.zero; }
+        public void WakeUp() { }
+        public bool IsSleeping() { return velocity == Vector3.zero; }
+    }
+
+    public class Collider : Component
+    {
+        bool _enabled = true;
+        public bool enabled { get { return _enabled; } set { _enabled = value; } }
+        public bool isTrigger;
+        public PhysicMaterial material, sharedMaterial;
+        public Rigidbody attachedRigidbody { get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
+        internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
+        public Bounds bounds
+        {
+            get
+            {
+                var lb = LocalBounds; var t = transform;
+                var b = new Bounds(t.TransformPoint(lb.center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(t.TransformPoint(lb.center + Vector3.Scale(lb.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                return b;
+            }
+        }
+        internal bool Live { get { return _enabled && !destroyed && gameObject.activeInHierarchy; } }
+        public bool Raycast(Ray ray, out RaycastHit hit, float distance)
+        {
+            hit = new RaycastHit();
+            float d;
+            if (!Live || !bounds.IntersectRay(ray, out d) || d > distance) return false;
+            hit = Physics.Hit(this, ray, d);
+            return true;
+        }
+        public Vector3 ClosestPointOnBounds(Vector3 p) { return bounds.ClosestPoint(p); }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center, size = Vector3.one;
+        internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
+    }
+    public class SphereCollider : Collider
+    {
+        public Vector3 center; public float radius = 0.5f;
+        internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2); } }
+    }
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center; public float radius = 0.5f, height = 2; public int direction = 1;
+        internal override Bounds LocalBounds { get { var s = Vector3.one * radius * 2; s[direction] = Mathf.Max(height, radius * 2); return new Bounds(center, s); } }
+    }
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh; public bool convex;
+        internal override Bounds LocalBounds { get { return sharedMesh == null ? new Bounds() : sharedMesh.bounds; } }
+    }
+    public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+    }
+
+    public class ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }
+    public class Collision
+    {
+        public Collider collider { get; internal set; }
+        public GameObject gameObject { get { return collider.gameObject; } }
+        public Transform transform { get { return collider.transform; } }
+        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+        public Vector3 relativeVelocity { get; internal set; }
+        public ContactPoint[] contacts { get; internal set; }
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~4, AllLayers = ~0, IgnoreRaycastLayer = 4;
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        static List<Collider> Colliders() { return Object.FindObjectsOfType<Collider>().Where(c => c.Live).ToList(); }
+
+        internal static RaycastHit Hit(Collider c, Ray ray, float d)
+        {
+            var p = ray.GetPoint(d); var b = c.bounds;
+            var rel = p - b.center; var n = Vector3.zero; float best = -1;
+            for (int i = 0; i < 3; i++) { var f = Mathf.Abs(rel[i]) / Mathf.Max(b.extents[i], 1e-6f); if (f > best) { best = f; n = Vector3.zero; n[i] = Mathf.Sign(rel[i]); } }
+            return new RaycastHit { point = p, normal = n, distance = d, collider = c };
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (var c in Colliders())
+            {
+                float d;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.bounds.IntersectRay(ray, out d) || d > distance) continue;
+                hits.Add(Hit(c, ray, d));
+            }
+            return hits.ToArray();
+        }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
+
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = RaycastAll(ray, distance, layerMask).Where(h => !h.collider.isTrigger).OrderBy(h => h.distance).ToList();
+            hit = hits.FirstOrDefault();
+            return hits.Count > 0;
+        }
+        public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        {
+            return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.SqrDistance(position) <= radius * radius).ToArray();
+        }
+
+        /// <summary>One fixed step: each moving rigidbody goes axis by axis and is pushed out of the solid colliders it enters.</summary>
+        internal static void Step(float dt)
+        {
+            var all = Colliders();
+            foreach (var rb in Object.FindObjectsOfType<Rigidbody>())
+            {
+                if (rb.isKinematic) continue;
+                if (rb.useGravity) rb.velocity += gravity * dt;
+                var own = all.Where(c => c.attachedRigidbody == rb && !c.isTrigger).ToList();
+                var others = all.Where(c => c.attachedRigidbody != rb && !c.isTrigger).ToList();
+                var v = rb.velocity;
+                for (int axis = 0; axis < 3; axis++)
+                {
+                    if (((int)rb.constraints & (2 << axis)) != 0) { v[axis] = 0; continue; }
+                    var move = v[axis] * dt;
+                    if (move == 0) continue;
+                    var delta = Vector3.zero; delta[axis] = move;
+                    rb.transform.position += delta;
+                    foreach (var mine in own)
+                        foreach (var other in others)
+                        {
+                            Bounds a = mine.bounds, b = other.bounds;
+                            if (!Overlap(a, b)) continue;
+                            float push = move > 0 ? b.min[axis] - a.max[axis] : b.max[axis] - a.min[axis];
+                            if (Mathf.Abs(push) > Mathf.Abs(move) + 1e-4f) continue;
+                            var back = Vector3.zero; back[axis] = push;
+                            rb.transform.position += back;
+                            v[axis] = 0;
+                        }
+                }
+                rb.velocity = v;
+            }
+            Triggers(all);
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            const float e = 1e-4f;
+            return a.min.x < b.max.x - e && a.max.x > b.min.x + e && a.min.y < b.max.y - e && a.max.y > b.min.y + e && a.min.z < b.max.z - e && a.max.z > b.min.z + e;
+        }
+
+        static void Triggers(List<Collider> all)
+        {
+            var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (var trigger in all.Where(c => c.isTrigger))
+                foreach (var other in all)
+                    if (other != trigger && (trigger.attachedRigidbody != null || other.attachedRigidbody != null) && other.attachedRigidbody != trigger.attachedRigidbody && Overlap(trigger.bounds, other.bounds))
+                        now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
+            foreach (var pair in now)
+            {
+                var msg = touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
+                pair.Key.gameObject.SendMessage(msg, pair.Value, SendMessageOptions.DontRequireReceiver);
+                pair.Value.gameObject.SendMessage(msg, pair.Key, SendMessageOptions.DontRequireReceiver);
+            }
+            foreach (var pair in touching.Where(p => !now.Contains(p)).ToList())
+            {
+                if (pair.Key != null && pair.Key.gameObject != null) pair.Key.gameObject.SendMessage("OnTriggerExit", pair.Value, SendMessageOptions.DontRequireReceiver);
+                if (pair.Value != null && pair.Value.gameObject != null) pair.Value.gameObject.SendMessage("OnTriggerExit", pair.Key, SendMessageOptions.DontRequireReceiver);
+            }
+            touching.Clear();
+            foreach (var p in now) touching.Add(p);
+        }
+    }
+}
