@@ -249,15 +249,6 @@ namespace UnityEngine
         public static Color fogColor, ambientLight;
     }
 
-    public static class Graphics
-    {
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawMeshInstanced(Mesh mesh, int submesh, Material material, Matrix4x4[] matrices) { }
-        public static void DrawMeshInstanced(Mesh mesh, int submesh, Material material, Matrix4x4[] matrices, int count) { }
-        public static void DrawMeshInstanced(Mesh mesh, int submesh, Material material, List<Matrix4x4> matrices) { }
-        public static void Blit(Texture source, RenderTexture dest) { }
-    }
-
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }

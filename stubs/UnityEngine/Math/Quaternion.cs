@@ -94,10 +94,6 @@ namespace UnityEngine
             else { float s = Mathf.Sqrt(1f + m22 - m00 - m11) * 2f; q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
             return Normalize(q);
         }
-        internal static Quaternion FromMatrix(Matrix4x4 m)
-        {
-            return FromBasis(new Vector3(m.m00, m.m10, m.m20).normalized, new Vector3(m.m01, m.m11, m.m21).normalized, new Vector3(m.m02, m.m12, m.m22).normalized);
-        }
 
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
