@@ -2,9 +2,6 @@ using System;
 using Libs;
 using Libs.Unity;
 using Libs.Unity.Attributes;
-using Libs.Unity.Protocol;
-using Libs.Unity.UIComponent;
-using Libs.Value;
 
 public class AchievementCell : YcBehaviour
 {

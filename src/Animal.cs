@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FluentBehaviourTree;
-using Libs.Algorithm;
 using UnityEngine;
 using Voxel.Math;
 using Voxel.World;

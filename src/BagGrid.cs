@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Libs.Unity;
+using Libs;
 
 public class BagGrid : YcBehaviour
 {

@@ -4,8 +4,6 @@ using Libs.Unity.Attributes;
 using MyDebuger;
 using UnityEngine;
 using Voxel.Module.Building;
-using Voxel.Script;
-using Voxel.Script.Core.Module.Building;
 
 /// <summary>
 ///     Bagitem based  predefined container controller

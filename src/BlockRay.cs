@@ -27,7 +27,7 @@ public class BlockRay
       var ptr = Dll.Instance.GetChunk(b.x, b.y, b.z);
       if (ptr == IntPtr.Zero)
         return false;
-      var c = new Chunk(ptr);
+      var c = new Voxel.World.Chunk(ptr);
       if (!c.Ready)
         return false;
       // Local coordinates subtract the chunk origin; its y part holds the world z origin.
@@ -45,7 +45,7 @@ public class BlockRay
       }
       return false;
     });
-    block = hit;
+    block = (Vector3i)hit;
     return result;
   }
   /// <summary>
@@ -63,7 +63,7 @@ public class BlockRay
       var ptr = Dll.Instance.GetChunk(b.x, b.y, b.z);
       if (ptr == IntPtr.Zero)
         return false;
-      var c = new Chunk(ptr);
+      var c = new Voxel.World.Chunk(ptr);
       if (!c.Ready)
         return false;
       var id = c.GetBlock(b.x - cp.x, b.y, b.z - cp.y);
@@ -78,7 +78,7 @@ public class BlockRay
       hit = b;
       return true;
     });
-    block = hit;
+    block = (Vector3i)hit;
     return result;
   }
   /// <summary>
@@ -99,7 +99,7 @@ public class BlockRay
       var ptr = Dll.Instance.GetChunk(b.x, b.y, b.z);
       if (ptr == IntPtr.Zero)
         return false;
-      var c = new Chunk(ptr);
+      var c = new Voxel.World.Chunk(ptr);
       if (!c.Ready)
         return false;
       var block = c.GetBlock(b.x - cp.x, b.y, b.z - cp.y);
@@ -129,7 +129,7 @@ public class BlockRay
       var ptr = Dll.Instance.GetChunk(b.x, b.y, b.z);
       if (ptr == IntPtr.Zero)
         return false;
-      var c = new Chunk(ptr);
+      var c = new Voxel.World.Chunk(ptr);
       if (!c.Ready)
         return false;
       var block = c.GetBlock(b.x - cp.x, b.y, b.z - cp.y);

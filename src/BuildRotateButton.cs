@@ -2,8 +2,6 @@ using UnityEngine;
 using Libs;
 using Libs.Unity.Attributes;
 using MyDebuger;
-using Voxel.World.Region;
-using Voxel.World.Tile;
 
 [RequireComponent(typeof (UIButton))]
 public class BuildRotateButton : YcBehaviour

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Voxel.Module.Building;
 using Voxel.Module;
-using DllLoader;
 using Voxel.Math;
 using MyDebuger;
 
@@ -21,7 +20,7 @@ public class BuildingDisplayer : Libs.YcBehaviour
 
     public CubeGrid Grid;
 
-    GraphicReceiver _callback;
+    DllLoader.GraphicReceiver _callback;
 
     public event Action<BuildingDisplayer> FinishLoading;
 

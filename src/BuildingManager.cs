@@ -231,7 +231,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 			int x = ij.x;
 			int y = ij.y;
 			int y2 = buildingInstance.From.y;
-			Chunk chunk = _world.Chunk[x, 0, y];
+			var chunk = _world.Chunk[x, 0, y];
 			Vector3i vector3i = Rotate(new Vector3i(x - from.x, 0, y - from.z), size, rotation);
 			byte b = blocks[vector3i.x, vector3i.y, vector3i.z];
 			// Wraps world x/z into chunk-local coordinates, negatives included. With ChunkX = 16,
@@ -265,7 +265,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 		{
 			for (int j = buildingInstance2.From.z; j < buildingInstance2.To.z; j++)
 			{
-				Chunk chunk = _world.Chunk[i, 0, j];
+				var chunk = _world.Chunk[i, 0, j];
 				Vector3i vector3i3 = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
 				byte b2 = chunk.GetBlock(vector3i3.x, 1, vector3i3.z);
 				b2 = ((b2 != 0) ? b2 : (byte)3);
@@ -302,7 +302,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 			int x = ij.x;
 			int y = ij.y;
 			int y2 = buildingInstance.From.y;
-			Chunk chunk = _world.Chunk[x, 0, y];
+			var chunk = _world.Chunk[x, 0, y];
 			Vector3i vector3i = Rotate(new Vector3i(x - from.x, 0, y - from.z), size, rotation);
 			byte b;
 			try
@@ -340,7 +340,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 		{
 			for (int j = buildingInstance2.From.z; j < buildingInstance2.To.z; j++)
 			{
-				Chunk chunk = _world.Chunk[i, 0, j];
+				var chunk = _world.Chunk[i, 0, j];
 				Vector3i vector3i3 = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
 				byte b2 = chunk.GetBlock(vector3i3.x, 1, vector3i3.z);
 				b2 = ((b2 != 0) ? b2 : (byte)3);
@@ -437,7 +437,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 		{
 			for (int j = building.From.z; j < building.To.z; j++)
 			{
-				Chunk chunk = _world.Chunk[i, 0, j];
+				var chunk = _world.Chunk[i, 0, j];
 				Vector3i vector3i = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 0, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
 				for (int k = building.From.y; k < building.To.y; k++)
 				{

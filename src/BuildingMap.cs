@@ -5,7 +5,6 @@ using MyDebuger;
 using UnityEngine;
 using Voxel.Math;
 using Voxel.Module.Building;
-using Voxel.Util;
 using Voxel.World;
 using Debuger = MyDebuger.Debuger;
 

@@ -5,7 +5,6 @@ using MyDebuger;
 using System.Collections.Generic;
 using UnityEngine;
 using Voxel;
-using Voxel.Animals;
 /// <summary>
 /// Dialog raised by Backpack.NoItem that sells one animal, or a pack of every plant, for gems.
 /// </summary>

@@ -22,9 +22,9 @@ public class Cloud : MonoBehaviour
         if (Enable && RenderManager.QualityLevel <= 2)
         {
             _callback = ReceiveMesh;
-            // The pinned handle keeps the delegate alive while native code may still call it. It
+            // The handle keeps the delegate alive while native code may still call it. It
             // is released in ReceiveMesh.
-            _gcHandle = GCHandle.Alloc(_callback, GCHandleType.Pinned);
+            _gcHandle = GCHandle.Alloc(_callback, GCHandleType.Normal);
             _finshed = false;
             GenerateCloud(Pos, Manager.Size, Manager.Freq, Manager.Threshold, _callback);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using UnityEngine;
-using Voxel.Collections;
 using Voxel.Math;
 using Voxel.World;
 

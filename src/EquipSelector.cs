@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Voxel.Command;
 
 using Libs;
 

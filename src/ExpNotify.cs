@@ -1,7 +1,6 @@
 using Libs;
 using Libs.Unity.Attributes;
 using Voxel.Math;
-using Voxel.Network;
 using Voxel.World;
 using UnityEngine;
 

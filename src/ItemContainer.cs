@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Voxel.Command;
 using Voxel.World;
 using Voxel.Module;
 
@@ -62,7 +61,7 @@ public class ItemContainer : MonoBehaviour
                 // A failed definition lookup is logged, and the previous sprite name stays.
                 try
                 {
-                    var def = Block.BlockDef.List[Current.Info.MetaInfo];
+                    var def = Voxel.World.Block.BlockDef.List[Current.Info.MetaInfo];
                     if (def.Name != null)
                         sprite.spriteName = def.Name;
                 }

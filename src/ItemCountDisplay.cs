@@ -2,7 +2,6 @@ using System;
 using Libs;
 using UnityEngine;
 using Libs.Unity.Attributes;
-using DG.Tweening;
 using Voxel.World;
 using Debuger = MyDebuger.Debuger;
 

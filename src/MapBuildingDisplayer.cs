@@ -2,7 +2,6 @@ using System;
 using Libs;
 using Libs.Unity.Attributes;
 using Voxel;
-using Voxel.Graphic;
 using Voxel.Math;
 using Voxel.World;
 using UnityEngine;
@@ -57,7 +56,7 @@ public class MapBuildingDisplayer : YcBehaviour
         Vector3 cube = Quaternion.Euler(0, Rotation, 0) * size;
         cube = new Vector3(Mathf.Abs(cube.x), Mathf.Abs(cube.y), Mathf.Abs(cube.z));
         Vector3i soff = GameUtils.ObjectToWorld(Position);
-        Chunk chunk = _world.World.GetChunk(soff.x, soff.y, soff.z);
+        var chunk = _world.World.GetChunk(soff.x, soff.y, soff.z);
 
         // Placement waits for an unloaded chunk; Position and Bounds stay as before.
         if (!chunk.Ready)

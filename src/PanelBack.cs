@@ -1,4 +1,3 @@
-using ExitGames.Collections;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

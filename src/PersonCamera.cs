@@ -1,5 +1,4 @@
 using System;
-using Math;
 using UnityEngine;
 using MyDebuger;
 using Libs;

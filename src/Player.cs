@@ -8,7 +8,6 @@ using Voxel;
 using Voxel.Math;
 using Voxel.World;
 using System.Collections.Generic;
-using Resource = Voxel.World.Entity.Resource;
 
 [RequireComponent(typeof(Equip))]
 [AddComponentMenu("Actor/Player")]

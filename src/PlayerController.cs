@@ -1,6 +1,5 @@
 using System;
-using Libs.Unity;
-using Math;
+using Libs;
 using UnityEngine;
 
 using Libs.Unity.Attributes;

@@ -1,8 +1,6 @@
 using System;
 using Libs;
 using UnityEngine;
-using DG.Tweening;
-using Voxel.Graphic;
 using Application = UnityEngine.Application;
 using Debuger = MyDebuger.Debuger;
 

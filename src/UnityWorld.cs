@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using MyDebuger;
 using Voxel.World;
 using Voxel.Math;
-using Voxel.AI.Execution;
 using System.Runtime.InteropServices;
 using Voxel.World.Block;
 using Libs.Unity.Attributes;

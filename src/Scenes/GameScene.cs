@@ -9,7 +9,9 @@ namespace Scenes
     {
         public static void Build()
         {
-            SceneKit.Ui();
+            var ui = SceneKit.Ui();
+            WorldObjects.Build(null, false);
+            SceneKit.Add<SavingNotify>(ui.gameObject, "Saving").gameObject.AddComponent<UILabel>().text = "Saving...";
         }
     }
 }

@@ -7,10 +7,11 @@ namespace Scenes
     /// </summary>
     public static class SceneList
     {
-        public const string First = "begin";
+        public const string First = "quality";
 
         public static void Register()
         {
+            Engine.RegisterScene("quality", QualityScene.Build);
             Engine.RegisterScene("begin", BeginScene.Build);
             Engine.RegisterScene("welcome", WelcomeScene.Build);
             Engine.RegisterScene("start", StartScene.Build);

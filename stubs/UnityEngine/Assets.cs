@@ -78,6 +78,7 @@ namespace UnityEngine
             var list = new System.Collections.Generic.List<Object>();
             foreach (var go in Engine.Objects)
             {
+                if (Engine.InPrefab(go)) continue;
                 if (type.IsInstanceOfType(go)) list.Add(go);
                 foreach (var c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
             }

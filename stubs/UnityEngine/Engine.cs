@@ -60,6 +60,10 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { objects.Add(go); }
 
+        /// <summary>Makes go a prefab, as a project asset is: an inactive template that no search finds, whose clones are active.</summary>
+        public static void MakePrefab(GameObject go) { go.SetActive(false); go.isPrefab = true; }
+        internal static bool InPrefab(GameObject go) { return go.transform.root.gameObject.isPrefab; }
+
         internal sealed class Suspension : IDisposable { public void Dispose() { suspended--; } }
         internal static IDisposable Suspend() { suspended++; return new Suspension(); }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelfFlag = true, dontDestroy;
+        internal bool activeSelfFlag = true, dontDestroy, isPrefab;
         readonly Transform _transform;
         public int layer;
         public string tag = "Untagged";

@@ -57,6 +57,7 @@ namespace UnityEngine
             using (Engine.Suspend())
             {
                 copy = CopyTree(go, map);
+                if (go.isPrefab) copy.activeSelfFlag = true;
                 copy.name = go.name + "(Clone)";
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);

@@ -37,6 +37,7 @@ namespace UnityEngine
         public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); } set { } }
         public float aspect { get { return pixelWidth / pixelHeight; } set { } }
         public void Render() { }
+        public void SetReplacementShader(Shader shader, string replacementTag) { }
         public void ResetAspect() { }
 
         // Camera space: x right, y up, z forward; half extents of the view at distance z.
@@ -100,6 +101,7 @@ namespace UnityEngine
         /// <summary>No image decoder here: the texture keeps its size and pixels; the bytes are only checked to be there.</summary>
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
         public byte[] EncodeToPNG() { return new byte[0]; }
+        public void Compress(bool highQuality) { }
     }
 
     public class RenderTexture : Texture
@@ -112,6 +114,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
         public bool Create() { created = true; return true; }
         public void Release() { created = false; }
+        public void DiscardContents() { }
         public bool IsCreated() { return created; }
         public static RenderTexture GetTemporary(int w, int h, int depth = 0) { return new RenderTexture(w, h, depth); }
         public static void ReleaseTemporary(RenderTexture t) { }

@@ -16,7 +16,8 @@
  *     2. the volume given by SetWorldData (bytes [x][y][z], z fastest, world cell (0,0,0) at
  *        volume (0,0,0); cells outside the volume are air);
  *     3. flat ground: y=0 bedrock (id 17), y=1..3 dirt (id 3), y=4 grass (id 1), air above.
- *   Each cell's state is the state AddPrefab registered for its id (0 if unregistered; air 0).
+ *   Each cell's state is the state AddPrefab registered for its id (0 if unregistered; air 0);
+ *   the generated bedrock layer at y=0 is also Immortal (BlockState.Immortal, 1 << 12).
  *   Cases 2 and 3 then call the generator (WorldConfig.generatorFunc or SetGenerator) if one is set.
  *   File format: "MCC1", int originX, int originZ, blocks[16*128*16], int32 states[16*128*16]
  *   (cell index (x*CHUNK_Y + y)*CHUNK_Z + z, host byte order).
@@ -270,6 +271,8 @@ static int readChunk(Chunk *c) {
     return ok;
 }
 
+#define IMMORTAL (1 << 12)
+
 static void fill(Chunk *c) {
     int x, y, z;
     for (x = 0; x < CHUNK_X; x++)
@@ -284,7 +287,7 @@ static void fill(Chunk *c) {
                     id = y == 0 ? 17 : y <= 3 ? 3 : y == 4 ? 1 : 0;
                 }
                 c->blocks[IDX(x, y, z)] = (uint8_t)id;
-                c->states[IDX(x, y, z)] = stateOf(id);
+                c->states[IDX(x, y, z)] = stateOf(id) | (y == 0 && id == 17 ? IMMORTAL : 0);
             }
 }
 

@@ -5,6 +5,7 @@ namespace Voxel.World
     /// <summary>
     /// Per-cell flags kept by the native library. A block's state there is the state its prefab
     /// registered: 1 (Solid) for the blocks of the CSV, 0 for water (19), plants and air.
+    /// Air (a removed block, a building's empty cell) carries NoCollider.
     /// </summary>
     [Flags]
     public enum BlockState
@@ -29,7 +30,7 @@ namespace Voxel.World
         Schema = 1 << 13,
         Discorver = 1 << 14,
         Select = 1 << 15,
-        Air = 1 << 16,
+        Air = (1 << 16) | NoCollider,
         Shadow = 1 << 17,
         BuildingBlock = 1 << 18,
         Filled = 1 << 19,
