@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Voxel;
 using Voxel.Math;
+using Voxel.World;
 
 /// <summary>
 /// Keeps the native library's loaded chunks to the areas around the actors it holds (and any
@@ -120,5 +123,111 @@ public class ActorManager : MonoBehaviour
                 }
             }
         }
+    }
+
+    [Serializable]
+    public class KeptAnimal
+    {
+        public string Name;
+        public Vector3 Position;
+    }
+
+    /// <summary>
+    /// How many wild animals CreateAnimals brings around a place, and how far from it.
+    /// </summary>
+    public int WildAnimals = 4;
+    public int WildRange = 12;
+
+    private List<KeptAnimal> _kept;
+    private readonly Dictionary<KeptAnimal, GameObject> _keptObjects = new Dictionary<KeptAnimal, GameObject>();
+
+    private List<KeptAnimal> Kept
+    {
+        get { return _kept ?? (_kept = Pref.HasKey("Animals") ? Pref.GetObj<List<KeptAnimal>>("Animals") : new List<KeptAnimal>()); }
+    }
+
+    /// <summary>
+    /// Puts the animal named name from its pool on the block at position and keeps it, so it comes
+    /// back next run; loaded is set when it is one being brought back, which is kept already.
+    /// </summary>
+    public void AddPrefab(Vector3i position, string name, bool loaded)
+    {
+        var kept = new KeptAnimal {Name = name, Position = (Vector3) position + new Vector3(0.5f, 0, 0.5f)};
+        if (!loaded)
+        {
+            Kept.Add(kept);
+            Pref.SetObj("Animals", Kept);
+        }
+        var go = Spawn(name, kept.Position);
+        if (go != null) _keptObjects[kept] = go;
+    }
+
+    /// <summary>
+    /// Brings the kept animals within distance of xz back into the world.
+    /// </summary>
+    public void LoadAnimal(Vector2 xz, float distance)
+    {
+        foreach (var kept in Kept)
+        {
+            GameObject go;
+            if (_keptObjects.TryGetValue(kept, out go) && go != null && go.activeSelf && go.transform.parent == null) continue;
+            if (Vector2.Distance(xz, new Vector2(kept.Position.x, kept.Position.z)) > distance) continue;
+            go = Spawn(kept.Name, kept.Position);
+            if (go != null) _keptObjects[kept] = go;
+        }
+    }
+
+    /// <summary>
+    /// Brings wild animals from the pools onto the ground around position.
+    /// </summary>
+    public void CreateAnimals(Vector3 position)
+    {
+        SpawnAround<Animal>(new Vector2(position.x, position.z), WildRange, WildAnimals);
+    }
+
+    /// <summary>
+    /// Brings the villagers from their pools onto the ground within distance of xz.
+    /// </summary>
+    public void LoadNpcs(Vector2 xz, float distance)
+    {
+        SpawnAround<AiPerson>(xz, distance, int.MaxValue);
+    }
+
+    private void SpawnAround<T>(Vector2 xz, float distance, int count) where T : Creature
+    {
+        if (GameObjectManager.Instance == null) return;
+        var slots = GameObjectManager.Instance.transform.Cast<Transform>()
+            .Where(slot => slot.childCount > 0 && slot.GetChild(0).GetComponent<T>() != null).ToList();
+        for (int i = 0; i < count && slots.Count > 0; i++)
+        {
+            var slot = slots[UnityEngine.Random.Range(0, slots.Count)];
+            var spot = xz + UnityEngine.Random.insideUnitCircle * distance;
+            var ground = Ground(Mathf.FloorToInt(spot.x), Mathf.FloorToInt(spot.y));
+            if (ground == null || Spawn(slot.name, ground.Value) == null) slots.Remove(slot);
+        }
+    }
+
+    /// <summary>
+    /// The top of the highest solid block of the column, or null where its chunk is not loaded.
+    /// </summary>
+    private static Vector3? Ground(int x, int z)
+    {
+        var world = FindObjectOfType<UnityWorld>();
+        for (int y = Config.ChunkY - 1; y >= 0; y--)
+        {
+            if ((world.State[x, y, z] & BlockState.Solid) != 0) return new Vector3(x + 0.5f, y + 1, z + 0.5f);
+        }
+        return null;
+    }
+
+    private static GameObject Spawn(string name, Vector3 position)
+    {
+        var go = GameObjectManager.Instance == null ? null : GameObjectManager.Instance.Obtain(name);
+        if (go == null) return null;
+        go.transform.parent = null;
+        var creature = go.GetComponent<Creature>();
+        creature.Info = new Actor.ActorInfo {Position = position, Rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0)};
+        creature.Init();
+        return go;
     }
 }

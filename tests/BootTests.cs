@@ -31,7 +31,6 @@ public class BootTests
         using (var run = new GameRun())
         {
             Welcome.First = true;
-            Platform.Init();
             run.Load("welcome");
             Assert.True(GameRun.Find("FullAd").activeSelf);
             Assert.Contains("FlurryEvent(Main_Open)", run.Output.ToString());

@@ -22,6 +22,7 @@ public class GameRun : IDisposable
         Engine.Reset(Data);
         Pref.DontSave = false;
         Scenes.SceneList.Register();
+        Platform.Init();
     }
 
     /// <summary>Another run of the game over the same saved data, as a restart.</summary>
