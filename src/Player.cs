@@ -592,6 +592,7 @@ public class Player : Creature, ISavable
         _name = Pref.GetString("Player_Name", "Player");
         _level = Pref.GetInt("Player_Level", 1);
         _exp = Pref.GetInt("Player_Exp", 0);
+        _teleport = Pref.GetInt("Player_Teleport", 0);
     }
 
    

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Xml.Serialization;
+using System.Runtime.Serialization;
+using System.Xml;
 using UnityEngine;
 
 /// <summary>
-/// Saved settings over PlayerPrefs that also store objects as XML. While DontSave is set, writes
-/// are kept in memory only and are dropped when it is cleared.
+/// Saved settings over PlayerPrefs that also store objects as XML (a data-contract serializer,
+/// which takes the [Serializable] classes and the types nested in them). While DontSave is set,
+/// writes are kept in memory only and are dropped when it is cleared.
 /// </summary>
 public static class Pref
 {
@@ -75,19 +77,20 @@ public static class Pref
 
     public static T GetObj<T>(string key)
     {
-        using (var reader = new StringReader(GetString(key)))
+        using (var reader = XmlReader.Create(new StringReader(GetString(key))))
         {
-            return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
+            return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
         }
     }
 
     public static void SetObj<T>(string key, T value)
     {
-        using (var writer = new StringWriter())
+        var text = new StringWriter();
+        using (var writer = XmlWriter.Create(text))
         {
-            new XmlSerializer(typeof(T)).Serialize(writer, value);
-            SetString(key, writer.ToString());
+            new DataContractSerializer(typeof(T)).WriteObject(writer, value);
         }
+        SetString(key, text.ToString());
     }
 
     public static void Save()

@@ -49,7 +49,7 @@ public class GameRun : IDisposable
 
     public static T The<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
-    public void NoErrors() { Assert.Equal("", string.Join("\n", Engine.Errors.ToArray())); }
+    public void NoErrors() { Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors.ToArray())); }
 
     public void Dispose()
     {

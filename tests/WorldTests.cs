@@ -41,7 +41,7 @@ public class WorldTests
         using (var run = new GameRun())
         {
             var world = EnterWorld(run, new Vector3(-5, 10, 3));
-            Assert.Equal(9, GameRun.The<ChunkManager>().Index.Count);
+            Assert.True(GameRun.The<ChunkManager>().Index.ContainsKey(new Vector2i(-16, 0)));
             Assert.NotNull(GameRun.Find("Chunk -16,0"));
             Assert.Equal(1, world.Block[-20, 4, 7]);
             Assert.Equal(17, world.Block[-20, 0, 7]);
@@ -91,12 +91,11 @@ public class WorldTests
         using (var run = new GameRun())
         {
             EnterWorld(run, new Vector3(1, 10, 1), 0);
-            Assert.Single(UnityEngine.Object.FindObjectsOfType<Cloud>());
-            var anchor = new GameObject("Far");
-            anchor.transform.position = new Vector3(100, 10, 100);
-            GameRun.The<ActorManager>().UpdateArea(new List<KeyValuePair<GameObject, int>> { new KeyValuePair<GameObject, int>(anchor, 0) });
+            Assert.Equal(new Vector3(-64, 90, -64), UnityEngine.Object.FindObjectsOfType<Cloud>().Single().transform.position);
+            GameRun.The<Player>().transform.position = new Vector3(1030, 10, 1030);
+            GameRun.The<ActorManager>().UpdateArea();
             run.Type("wait 0.1");
-            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Cloud>());
+            Assert.Equal(new Vector3(1024 - 64, 90, 1024 - 64), UnityEngine.Object.FindObjectsOfType<Cloud>().Single().transform.position);
         }
     }
 

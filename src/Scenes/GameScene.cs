@@ -3,15 +3,19 @@ using UnityEngine;
 namespace Scenes
 {
     /// <summary>
-    /// The game: the world, the player, the HUD and the panels.
+    /// The game: the world, the player, the HUD and the panels, all under one root as the scripts
+    /// look things up from YcBehaviour.Root.
     /// </summary>
     public static class GameScene
     {
         public static void Build()
         {
-            var ui = SceneKit.Ui();
-            WorldObjects.Build(null, false);
+            var root = SceneKit.Child(null, "Game");
+            var ui = SceneKit.Ui(root);
+            WorldObjects.Build(root, null, false);
             SceneKit.Add<SavingNotify>(ui.gameObject, "Saving").gameObject.AddComponent<UILabel>().text = "Saving...";
+            var hud = SceneKit.Child(ui.gameObject, "GameMain");
+            PlayerObjects.Build(root, hud);
         }
     }
 }

@@ -27,11 +27,11 @@ namespace Scenes
         /// <summary>
         /// NGUI's root with its orthographic camera, which delivers the typed input.
         /// </summary>
-        public static UIRoot Ui()
+        public static UIRoot Ui(GameObject parent = null)
         {
-            var root = Add<UIRoot>(null, "UI Root");
+            var root = Add<UIRoot>(parent, "UI Root");
             root.gameObject.layer = LayerMask.NameToLayer("NGUI");
-            var camera = Add<Camera>(root.gameObject, "Camera");
+            var camera = Add<Camera>(root.gameObject, "UI Camera");
             camera.orthographic = true;
             camera.orthographicSize = 1;
             camera.transform.localPosition = new Vector3(0, 0, -10);
@@ -73,6 +73,17 @@ namespace Scenes
             var button = Button(parent, name);
             button.onClick.Add(new EventDelegate(target, method));
             return button;
+        }
+
+        public static AudioClip Clip(string name)
+        {
+            var clip = AudioClip.Create(name, 4410, 1, 44100, false, false);
+            return clip;
+        }
+
+        public static AnimationClip Anim(string name)
+        {
+            return new AnimationClip {name = name};
         }
 
         public static UIProgressBar Bar(GameObject parent, string name)

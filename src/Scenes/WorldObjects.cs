@@ -12,9 +12,9 @@ namespace Scenes
     /// </summary>
     public static class WorldObjects
     {
-        public static UnityWorld Build(TextAsset worldData, bool guideMode)
+        public static UnityWorld Build(GameObject root, TextAsset worldData, bool guideMode)
         {
-            var managers = SceneKit.Child(null, "Managers");
+            var managers = SceneKit.Child(root, "Managers");
             var nativeMesh = SceneKit.Add<NativeMesh>(managers, "NativeMesh");
             nativeMesh.Models.Add(new NativeMesh.MeshConfig { Mesh = new List<NativeMesh.MeshInfo> { new NativeMesh.MeshInfo { Name = "touying01" } } });
 

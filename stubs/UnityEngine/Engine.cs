@@ -241,6 +241,7 @@ namespace UnityEngine
             if (go != null)
             {
                 foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
+                foreach (var b in go.components.OfType<Behaviour>().ToList()) Unwake(b);
                 foreach (var c in go.components.ToList()) DestroyNow(c);
                 go.destroyed = true;
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
@@ -249,16 +250,18 @@ namespace UnityEngine
             }
             var comp = obj as Component;
             if (comp == null) { obj.destroyed = true; return; }
-            var b = comp as Behaviour;
-            if (b != null)
-            {
-                if (IsLive(b)) Call(b, "OnDisable", null);
-                if (awoken.Contains(b)) Call(b, "OnDestroy", null);
-                awoken.Remove(b); started.Remove(b);
-                coroutines.RemoveAll(c => c.owner == b);
-            }
+            if (comp is Behaviour) Unwake((Behaviour)comp);
             comp.destroyed = true;
             if (!(comp is Transform)) comp.go.components.Remove(comp);
+        }
+
+        /// <summary>OnDisable and OnDestroy, while the object's other components are still there.</summary>
+        static void Unwake(Behaviour b)
+        {
+            if (IsLive(b)) Call(b, "OnDisable", null);
+            if (awoken.Contains(b)) Call(b, "OnDestroy", null);
+            awoken.Remove(b); started.Remove(b);
+            coroutines.RemoveAll(c => c.owner == b);
         }
 
         // ---- scenes ----
@@ -322,6 +325,7 @@ namespace UnityEngine
             if (Quitting) return;
             Quitting = true;
             Broadcast("OnApplicationQuit");
+            foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) DestroyNow(go);
             PlayerPrefs.Save();
         }
 

@@ -168,6 +168,7 @@ namespace UnityEngine
             {
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
+                rb.velocity *= Mathf.Clamp01(1 - rb.drag * dt);
                 var own = all.Where(c => c.attachedRigidbody == rb && !c.isTrigger).ToList();
                 var others = all.Where(c => c.attachedRigidbody != rb && !c.isTrigger).ToList();
                 var v = rb.velocity;

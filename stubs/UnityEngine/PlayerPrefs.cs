@@ -40,7 +40,7 @@ namespace UnityEngine
                 sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
             }
             Directory.CreateDirectory(Engine.DataPath);
-            System.IO.File.WriteAllText(File, sb.ToString(), Encoding.UTF8);
+            System.IO.File.WriteAllText(File, sb.ToString(), new UTF8Encoding(false));
         }
 
         static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"); }
