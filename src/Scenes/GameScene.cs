@@ -4,7 +4,8 @@ namespace Scenes
 {
     /// <summary>
     /// The game: the world, the player, the HUD and the panels, all under one root as the scripts
-    /// look things up from YcBehaviour.Root.
+    /// look things up from YcBehaviour.Root. Each part of the game adds its objects in its own
+    /// builder.
     /// </summary>
     public static class GameScene
     {
@@ -15,7 +16,12 @@ namespace Scenes
             WorldObjects.Build(root, null, false);
             SceneKit.Add<SavingNotify>(ui.gameObject, "Saving").gameObject.AddComponent<UILabel>().text = "Saving...";
             var hud = SceneKit.Child(ui.gameObject, "GameMain");
+            var panels = SceneKit.Child(ui.gameObject, "Panels");
             PlayerObjects.Build(root, hud);
+            ItemObjects.Build(root, hud, panels);
+            MapObjects.Build(root, hud, panels);
+            PanelObjects.Build(root, hud, panels);
+            DebugObjects.Build(root, hud, panels);
         }
     }
 }
