@@ -3,6 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Debug figures shown on screen; TimeProfiler keeps the last timing of each profiled call.
+/// It hands Unity's log to DebugMessage.
 /// </summary>
 public class UnityDebugInfo : MonoBehaviour
 {
@@ -13,5 +14,6 @@ public class UnityDebugInfo : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        Application.RegisterLogCallback(DebugMessage.Handle);
     }
 }
