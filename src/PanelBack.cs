@@ -1,12 +1,14 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Debuger = MyDebuger.Debuger;
 
 public class PanelBack : MonoBehaviour
 {
 	public static void Clean(GameObject obj)
 	{
+		Panels = new Stack<GameObject>(Panels.Where(p => p != obj).Reverse());
 	}
 
 	/// <summary>

@@ -5,7 +5,6 @@ public class PanelCloseRegister : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Each enable pushes again, so a panel opened twice is on the stack twice.
 		PanelBack.Panels.Push(gameObject);
 	}
 

@@ -277,7 +277,7 @@ public class Player : Creature, ISavable
             }
             else
             {
-                Area = Settings.CalcViewDist(Pref.GetFloat("ViewDist", 0.5f));
+                Area = Settings.CalcViewDist(Pref.GetFloat("ViewDist", 0.75f));
                 _area = Area;
                 _render.Area = Area;
 

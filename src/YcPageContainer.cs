@@ -74,7 +74,7 @@ public class YcPageContainer : YcBehaviour
     {
         foreach (var page in Pages)
         {
-
+            page.gameObject.SetActiveRecursively(false);
         }
     }
 
@@ -84,6 +84,7 @@ public class YcPageContainer : YcBehaviour
         {
             if (page != _current)
             {
+                page.gameObject.SetActiveRecursively(false);
             }
         }
     }

@@ -17,7 +17,8 @@ namespace Scenes
             welcome.FullAd = SceneKit.Sprite(ui.gameObject, "FullAd", "fullad").gameObject;
             SceneKit.Label(ui.gameObject, "Title", "Block World");
             SceneKit.Button(ui.gameObject, "Play", welcome, "Play");
-            SceneKit.Button(ui.gameObject, "MoreGame", welcome, "MoreGame");
+            var more = SceneKit.Button(ui.gameObject, "MoreGame", welcome, "MoreGame").gameObject.AddComponent<MoreGame>();
+            more.Red = SceneKit.Sprite(more.gameObject, "Red", "red").gameObject;
         }
     }
 }
