@@ -96,6 +96,7 @@ public class MapPanel : YcPanel
             player.transform.position = Hint.transform.position;
             gameObject.SetActiveRecursively(false);
             DailyQuest.Instance.Transport();
+            player.Teleport++;
         }
         else
         {

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (the Unity engine is not here), plain: a Rigidbody moves by its
 // velocity (and gravity) each fixed step and is pushed out of active colliders along the axis it
-// moved; triggers get OnTriggerEnter/Stay/Exit; raycasts answer from active colliders' bounds.
+// moved (and the shortest way out of one it starts inside); triggers get OnTriggerEnter/Stay/Exit;
+// raycasts answer from active colliders' bounds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -171,6 +172,8 @@ namespace UnityEngine
                 rb.velocity *= Mathf.Clamp01(1 - rb.drag * dt);
                 var own = all.Where(c => c.attachedRigidbody == rb && !c.isTrigger).ToList();
                 var others = all.Where(c => c.attachedRigidbody != rb && !c.isTrigger).ToList();
+                foreach (var mine in own)
+                    foreach (var other in others) Depenetrate(rb, mine.bounds, other.bounds);
                 var v = rb.velocity;
                 for (int axis = 0; axis < 3; axis++)
                 {
@@ -194,6 +197,21 @@ namespace UnityEngine
                 rb.velocity = v;
             }
             Triggers(all);
+        }
+
+        /// <summary>A body found inside a solid collider is pushed out the shortest free way, as PhysX does.</summary>
+        static void Depenetrate(Rigidbody rb, Bounds a, Bounds b)
+        {
+            if (!Overlap(a, b)) return;
+            var back = Vector3.zero; float best = float.MaxValue;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (((int)rb.constraints & (2 << axis)) != 0) continue;
+                float up = b.max[axis] - a.min[axis], down = b.min[axis] - a.max[axis];
+                float push = up < -down ? up : down;
+                if (Mathf.Abs(push) < best) { best = Mathf.Abs(push); back = Vector3.zero; back[axis] = push; }
+            }
+            rb.transform.position += back;
         }
 
         static bool Overlap(Bounds a, Bounds b)
