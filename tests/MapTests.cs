@@ -77,8 +77,9 @@ public class MapTests
             Assert.Null(GameRun.Find("ShopPanel/GemPage"));
             Assert.Equal(new Vector3(0, 6, 0), player.transform.position);
 
+            Assert.False(map.gameObject.activeInHierarchy);
             player.Backpack.Gold = 1000;
-            run.Type("click Teleport", "wait 1");
+            run.Type("click Map", "click Teleport", "wait 1");
             Assert.False(map.gameObject.activeInHierarchy);
             Assert.Equal(new Vector3(9.5f, 6, 7.5f), player.transform.position);
             Assert.Equal(900, player.Backpack.Gold);
