@@ -65,9 +65,9 @@ public class Backpack : MonoBehaviour
     {
         BlockCounts[id] = count;
         Pref.SetInt("Block" + id, count);
-        if (count <= 0 && !Pref.HasKey("BlockFill" + id))
+        if (count <= 0 && Pref.GetString("BlockFill" + id) == "")
             Pref.SetObj("BlockFill" + id, DateTime.Now.AddHours(FreeFillHours));
-        if (count > 0 && Pref.HasKey("BlockFill" + id))
+        if (count > 0 && Pref.GetString("BlockFill" + id) != "")
             Pref.SetString("BlockFill" + id, "");
         if (BlockCountChanged != null) BlockCountChanged(id, count);
     }

@@ -26,6 +26,7 @@ public class BuyPlantAndAnimal : YcBehaviour
 	public UIButton OK;
 	public int PlantPackPrice = 100;
 	public int PlantPackCount = 20;
+	public int AnimalPrice = 10;
 	void Start()
 	{
 		backpack.NoItem += ShowDialog;
@@ -68,6 +69,7 @@ public class BuyPlantAndAnimal : YcBehaviour
 			gameObject.SetActiveRecursively(true);
 			PlantPage.SetActiveRecursively(false);
 			UpdateAnimal(item);
+			Cost.text = AnimalPrice.ToString();
 		}
 		else if (item is PlantItem)
 		{

@@ -140,7 +140,7 @@ public class CubeSelector : YcBehaviour
         // handled.
         if (index == 0)
         {
-            if (equip.OnHandItem == null)
+            if (equip.OnHandItem == Item.Hand)
             {
                 _source.PlayOneShot(RemoveBlockSound);
                 _world.RemoveBlock(_position.x, _position.y, _position.z);

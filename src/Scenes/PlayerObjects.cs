@@ -61,10 +61,11 @@ namespace Scenes
             var cube = SceneKit.Child(root, "CubeSelector", typeof(BoxCollider), typeof(AudioSource), typeof(InteractAble), typeof(CubeSelector));
             cube.layer = LayerMask.NameToLayer("Checker");
             cube.GetComponent<BoxCollider>().isTrigger = true;
+            cube.GetComponent<CubeSelector>().RemoveBlockSound = SceneKit.Clip("remove_block");
             var input = SceneKit.Add<InputControllor>(root, "Input");
             input.Camera = camera.GetComponent<Camera>();
             input.RaycastDist = 5;
-            input.Layers = ~0;
+            input.Layers = LayerMask.GetMask("Checker", "Animal", "Building");
             input.cube = cube;
             UICamera.fallThrough = input.gameObject;
 

@@ -20,7 +20,7 @@ namespace Scenes
 
             var prefabs = SceneKit.Add<PrefabManager>(managers, "PrefabManager");
             prefabs.Meshes = nativeMesh;
-            prefabs.Plants = new List<PrefabManager.Plant>();
+            prefabs.Plants = new List<PrefabManager.Plant> { new PrefabManager.Plant { Id = 100, Name = "hua" }, new PrefabManager.Plant { Id = 101, Name = "xiaocao" } };
 
             var genModel = SceneKit.Add<GenModel>(managers, "GenModel");
             genModel.Models = new[] { new GenModel.ModelPair { Key = new GenModel.ModelConfig { ModelFile = TextAsset.FromFile("tree.vox.bytes") } } };

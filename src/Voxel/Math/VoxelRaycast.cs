@@ -102,7 +102,7 @@ namespace Voxel.Math
             // A negative ray that starts exactly on a boundary is already on its next face.
             if (ds < 0 && sIsIntegerValued)
                 return 0;
-            return (ds > 0 ? Mathf.Ceil(s) - s : s - Mathf.Floor(s)) / Mathf.Abs(ds);
+            return (ds > 0 ? Mathf.Floor(s) + 1 - s : s - Mathf.Floor(s)) / Mathf.Abs(ds);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Voxel.World
         Shadow = 1 << 17,
         BuildingBlock = 1 << 18,
         Filled = 1 << 19,
-        Add = 1 << 20,
+        Add = Solid,
         QuadPolygon = 1 << 21,
         Chequer = 1 << 22,
         LeftFace = 1 << 23,
