@@ -19,6 +19,10 @@ namespace Scenes
             var panels = SceneKit.Child(ui.gameObject, "Panels");
             PlayerObjects.Build(root, hud);
             ItemObjects.Build(root, hud, panels);
+            BuildingObjects.Build(root, hud, panels);
+            AnimalObjects.Build(root, hud, panels);
+            ShopObjects.Build(root, hud, panels);
+            QuestObjects.Build(root, hud, panels);
             MapObjects.Build(root, hud, panels);
             PanelObjects.Build(root, hud, panels);
             DebugObjects.Build(root, hud, panels);

@@ -20,8 +20,8 @@ namespace Scenes
             sounds.Clips = names.Distinct().Select(SceneKit.Clip).ToList();
 
             var buildings = SceneKit.Add<BuildingManager>(root, "BuildingManager");
-            buildings.Repertory = new BuildingRepertory();
-            buildings.BuildingList = new System.Collections.Generic.List<string>();
+            buildings.Repertory = Catalogue.Repertory();
+            buildings.BuildingList = Catalogue.BuildingList();
             SceneKit.Add<MainQuest>(root, "_MainQuest").mainItems = new System.Collections.Generic.List<MainQuest.MainItem>();
             SceneKit.Add<DailyQuest>(root, "_DailyQuest").dailyItems = new System.Collections.Generic.List<DailyQuest.DailyItem>();
             SceneKit.Add<Achievement>(root, "Achievement");
