@@ -95,9 +95,10 @@ public class Player : Creature, ISavable
             }
 
             _level = value;
-            // Rewards are granted for the new level before listeners and the main quest see it.
+            // Rewards are granted for the new level before listeners and the main quest see it;
+            // their experience may level up again, so listeners get the level reached.
             LevelUp();
-            LevelChanged(value);
+            LevelChanged(_level);
             SingletonScript<MainQuest>.Instance.UpdateMainQuest();
         }
     }

@@ -88,11 +88,6 @@ namespace Scenes
             yesNo.Yes = SceneKit.Button(yesNo.gameObject, "Yes");
             yesNo.No = SceneKit.Button(yesNo.gameObject, "No");
             yesNo.gameObject.SetActive(false);
-
-            var shop = SceneKit.Add<ShopPanel>(panels, "ShopPanel");
-            shop.CoinPage = SceneKit.Child(shop.gameObject, "CoinPage");
-            shop.GemPage = SceneKit.Child(shop.gameObject, "GemPage");
-            shop.gameObject.SetActive(false);
         }
 
         /// <summary>

@@ -240,8 +240,8 @@ namespace UnityEngine
             var go = obj as GameObject;
             if (go != null)
             {
-                foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (var b in go.components.OfType<Behaviour>().ToList()) Unwake(b);
+                foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (var c in go.components.ToList()) DestroyNow(c);
                 go.destroyed = true;
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
@@ -255,7 +255,7 @@ namespace UnityEngine
             if (!(comp is Transform)) comp.go.components.Remove(comp);
         }
 
-        /// <summary>OnDisable and OnDestroy, while the object's other components are still there.</summary>
+        /// <summary>OnDisable and OnDestroy, while the object's other components and its children are still there.</summary>
         static void Unwake(Behaviour b)
         {
             if (IsLive(b)) Call(b, "OnDisable", null);
