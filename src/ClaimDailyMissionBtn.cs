@@ -25,7 +25,7 @@ public class ClaimDailyMissionBtn : MonoBehaviour {
             buildingManager.BuyBuilding(Pref.GetString("RewardIcon" + index));
         }
         else {
-            var item = Item.FromString("animal-" + Pref.GetString("RewardIcon" + index));
+            var item = Item.FromString("Animal-" + Pref.GetString("RewardIcon" + index));
             item.SetCount(backpack.Player,item.Count(backpack.Player) + 1);
         }
 

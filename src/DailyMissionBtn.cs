@@ -27,11 +27,10 @@ public class DailyMissionBtn : MonoBehaviour {
 	}
 
     void UpdateMission(string data) {
-        // Cleared first so the dot shows only while a condition below holds, including after
-        // rewards are claimed.
-        redPoint.SetActiveRecursively(false);
-
         if (data.Equals ("UpdateDailyMission")) {
+            // Cleared first so the dot shows only while a condition below holds, including after
+            // rewards are claimed.
+            redPoint.SetActiveRecursively(false);
             string task1 = Pref.GetString("DailyQuest1");
             string task2 = Pref.GetString("DailyQuest2");
 

@@ -20,6 +20,14 @@ public class DailyQuest : SingletonScript<DailyQuest> {
 
     public List<DailyItem> dailyItems;
 
+    void OnEnable() {
+        CubeSelector.BlockAdded += UseBlock;
+    }
+
+    void OnDisable() {
+        CubeSelector.BlockAdded -= UseBlock;
+    }
+
     public string GetDailyItem(int index) {
         return dailyItems[index].name;
     }

@@ -15,4 +15,14 @@ public class YcGroup : MonoBehaviour
     /// 失活时回调。
     /// </summary>
     public event Action AfterDisable;
+
+    void OnEnable()
+    {
+        if (AfterEnable != null) AfterEnable();
+    }
+
+    void OnDisable()
+    {
+        if (AfterDisable != null) AfterDisable();
+    }
 }

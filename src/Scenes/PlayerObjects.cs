@@ -22,9 +22,6 @@ namespace Scenes
             var buildings = SceneKit.Add<BuildingManager>(root, "BuildingManager");
             buildings.Repertory = Catalogue.Repertory();
             buildings.BuildingList = Catalogue.BuildingList();
-            SceneKit.Add<MainQuest>(root, "_MainQuest").mainItems = new System.Collections.Generic.List<MainQuest.MainItem>();
-            SceneKit.Add<DailyQuest>(root, "_DailyQuest").dailyItems = new System.Collections.Generic.List<DailyQuest.DailyItem>();
-            SceneKit.Add<Achievement>(root, "Achievement");
 
             var player = SceneKit.Child(root, "Player", typeof(Rigidbody), typeof(BoxCollider), typeof(Backpack), typeof(Player), typeof(PlayerController));
             player.GetComponent<BoxCollider>().size = new Vector3(0.6f, 2, 0.6f);
