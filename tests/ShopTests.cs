@@ -86,12 +86,12 @@ public class ShopTests
     {
         var first = new GameRun();
         var player = Enter(first);
-        first.Type("click GoldShop", "click Gold1000");
+        first.Type("click OK", "click GoldShop", "click Gold1000");
         player.Exp += 250;
         using (var second = first.Restart())
         {
             Enter(second);
-            Assert.Equal("2200", Text("GoldCount"));
+            Assert.Equal("2300", Text("GoldCount"));
             Assert.Equal("18", Text("GemCount"));
             Assert.Equal("Lv.2", Text("Level"));
             Assert.Equal(50 / 600f, ExpBar(), 3);
