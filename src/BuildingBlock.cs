@@ -24,6 +24,7 @@ public class BuildingBlock : MonoBehaviour {
   }
 
   public void Awake() {
+    UnityUtils.InjectFields(this);
     InteractAble ab = GetComponent<InteractAble>();
     ab.ClickAction += OnClickAction;
   }

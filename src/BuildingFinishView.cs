@@ -52,6 +52,7 @@ public class BuildingFinishView : YcPanel
         BuildingInfo info = buildingDisplayer.Building;
         Building.text = info.BuildingName;
         EarnCoin.text = string.Format("+ {0}", info.GainGold);
+        EarnGem.text = string.Format("+ {0}", info.GainGem);
         EarnXp.text = string.Format("+ {0}", info.GainExp);
         // The panel becomes visible here, after loading, not in Show.
         gameObject.SetActiveRecursively(true);

@@ -35,6 +35,7 @@ public class MapBuildingDisplayer : YcBehaviour
     private String _building;
     public Vector3 Position;
     private Transform _transform;
+    private DllLoader.GraphicReceiver _callback;
 
     public void Start()
     {
@@ -52,9 +53,9 @@ public class MapBuildingDisplayer : YcBehaviour
         Vector3i size = new Vector3i(Blocks.GetLength(0), Blocks.GetLength(1), Blocks.GetLength(2));
 
         // Turning the size vector by the same angle gives the footprint; absolute values undo the
-        // negative axes.
+        // negative axes, and rounding drops the turn's float error (4.999999 for 5).
         Vector3 cube = Quaternion.Euler(0, Rotation, 0) * size;
-        cube = new Vector3(Mathf.Abs(cube.x), Mathf.Abs(cube.y), Mathf.Abs(cube.z));
+        cube = new Vector3(Mathf.Round(Mathf.Abs(cube.x)), Mathf.Round(Mathf.Abs(cube.y)), Mathf.Round(Mathf.Abs(cube.z)));
         Vector3i soff = GameUtils.ObjectToWorld(Position);
         var chunk = _world.World.GetChunk(soff.x, soff.y, soff.z);
 
@@ -135,9 +136,10 @@ public class MapBuildingDisplayer : YcBehaviour
             }
             MyDebuger.Debuger.Log("SIZE:" + new Vector3i(Blocks.GetLength(0), Blocks.GetLength(1), Blocks.GetLength(2)));
 
-            // The mesh comes back through ReceiveMesh; the position is updated now, not when it
-            // arrives.
-            Dll.Instance.GenerateCustomMesh(arr, Blocks.GetLength(0), Blocks.GetLength(1), Blocks.GetLength(2), ReceiveMesh);
+            // The mesh comes back through ReceiveMesh, kept in a field while native code holds it;
+            // the position is updated now, not when it arrives.
+            _callback = ReceiveMesh;
+            Dll.Instance.GenerateCustomMesh(arr, Blocks.GetLength(0), Blocks.GetLength(1), Blocks.GetLength(2), _callback);
             UpdatePosition(true);
         }
         catch (Exception e)

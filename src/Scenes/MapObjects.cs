@@ -41,13 +41,7 @@ namespace Scenes
             touch.MinDist = 10;
             touch.MaxDist = 60;
 
-            var joystick = SceneKit.Child(panel, "Joystick", typeof(BoxCollider));
-            joystick.transform.localPosition = new Vector3(-1.2f, -0.6f, 0);
-            joystick.transform.localScale = Vector3.one * 0.01f;
-            map.Joystick = joystick.AddComponent<GameJoystick>();
-            map.Joystick.Position = SceneKit.Child(joystick, "Centre").transform;
-            map.Joystick.Bottom = SceneKit.Sprite(joystick, "Bottom", "joystick_base").transform;
-            map.Joystick.Top = SceneKit.Sprite(joystick, "Top", "joystick_knob").transform;
+            map.Joystick = SceneKit.Joystick(panel, "Joystick");
 
             var teleport = SceneKit.Button(panel, "Teleport", map, "Teleport");
             teleport.transform.localPosition = new Vector3(1.4f, -0.8f, 0);

@@ -69,14 +69,7 @@ namespace Scenes
             input.cube = cube;
             UICamera.fallThrough = input.gameObject;
 
-            var joystick = SceneKit.Child(hud, "Joystick", typeof(BoxCollider));
-            joystick.transform.localPosition = new Vector3(-1.2f, -0.6f, 0);
-            joystick.transform.localScale = Vector3.one * 0.01f;
-            var stick = joystick.AddComponent<GameJoystick>();
-            stick.Position = SceneKit.Child(joystick, "Centre").transform;
-            stick.Bottom = SceneKit.Sprite(joystick, "Bottom", "joystick_base").transform;
-            stick.Top = SceneKit.Sprite(joystick, "Top", "joystick_knob").transform;
-            controller.Joystick = stick;
+            controller.Joystick = SceneKit.Joystick(hud, "Joystick");
 
             SceneKit.Button(hud, "Run").gameObject.AddComponent<RunButton>();
             SceneKit.Button(hud, "Fly").gameObject.AddComponent<FlyButton>();

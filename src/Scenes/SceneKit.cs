@@ -75,6 +75,21 @@ namespace Scenes
             return button;
         }
 
+        /// <summary>
+        /// A floating joystick at the lower left, with its centre, base and knob.
+        /// </summary>
+        public static GameJoystick Joystick(GameObject parent, string name)
+        {
+            var joystick = Child(parent, name, typeof(BoxCollider));
+            joystick.transform.localPosition = new Vector3(-1.2f, -0.6f, 0);
+            joystick.transform.localScale = Vector3.one * 0.01f;
+            var stick = joystick.AddComponent<GameJoystick>();
+            stick.Position = Child(joystick, "Centre").transform;
+            stick.Bottom = Sprite(joystick, "Bottom", "joystick_base").transform;
+            stick.Top = Sprite(joystick, "Top", "joystick_knob").transform;
+            return stick;
+        }
+
         public static AudioClip Clip(string name)
         {
             var clip = AudioClip.Create(name, 4410, 1, 44100, false, false);
