@@ -49,7 +49,7 @@ public class BuildingTests
         using (var run = new GameRun())
         {
             Enter(run);
-            Assert.Equal("2", Text("Buildings/Red/Num"));
+            Assert.Equal("3", Text("Buildings/Red/Num"));
             run.Type("click Buildings", "wait 0.1");
             Assert.NotNull(GameRun.Find("Tower/Lock"));
             Assert.Null(GameRun.Find("House/Lock"));
@@ -57,7 +57,7 @@ public class BuildingTests
             run.Type("click House");
             Assert.Equal(1, Pref.GetInt("House_New"));
             Assert.Null(GameRun.Find("House/New"));
-            Assert.Equal("1", Text("Buildings/Red/Num"));
+            Assert.Equal("2", Text("Buildings/Red/Num"));
             run.Type("click Tower");
             Assert.Equal("level 2 unlocked", Text("BuildingDetail/Locked/UnlockMessage"));
             Assert.Null(GameRun.Find("Place"));

@@ -186,6 +186,8 @@ public class QuestTests
         using (var run = new GameRun())
         {
             Pref.SetString("MainQuest", "House");
+            Pref.SetInt("FlowerbedCount", 1);
+            Pref.SetInt("FlowerbedClaim", 1);
             var player = Enter(run);
             var house = FinishABuilding("House");
             MainQuest.Instance.FinishBuilding(house.Name);
@@ -195,7 +197,7 @@ public class QuestTests
             run.Type("click ClaimMain");
             Assert.Equal(gold + 200, player.Backpack.Gold);
             Assert.Equal(1, Pref.GetInt("HouseClaim"));
-            // Tower asks for level 2, and the House is claimed: only the Well is left.
+            // Tower asks for level 2, and the House and Flowerbed are claimed: only the Well is left.
             Assert.Equal("Build a Well", Text("MainQuest/Label"));
             Assert.Equal("0/1", Text("MainQuest/Progress/Info"));
             Shown(false, "ClaimMain");

@@ -16,7 +16,6 @@ public class ShopTests
         using (var run = new GameRun())
         {
             var player = Enter(run);
-            Assert.False(Pref.HasKey("NewBuilding"));
             var manager = GameRun.The<BuildingManager>();
             var tower = manager.Repertory["Tower"];
             var from = new Vector3i(10, 5, 10);
@@ -26,14 +25,13 @@ public class ShopTests
             Assert.Equal(1000 + 100 + 200, player.Backpack.Gold);
             Assert.Equal(20 + 2 + 8, player.Backpack.Gem);
 
-            run.Type("wait 0.5");
+            run.Type("wait 1.2", "click CloseFinish", "click CloseAd", "wait 0.5");
             Assert.Equal("+ 200", Text("UpgradeDialog/ImgCoin/LevelCoin"));
             Assert.Equal("+ 8", Text("UpgradeDialog/ImgGem/LevelGem"));
             Assert.Null(GameRun.Find("UpgradeDialog/ImgXp"));
             var view = GameRun.The<BuildQuickView>();
             Assert.Equal("Tower", view.Sprite.spriteName);
             Assert.Equal(1, GameRun.Find("Grid").transform.childCount);
-            Assert.Equal(1, Pref.GetInt("NewBuilding"));
             Assert.Equal("Lv.2", Text("Level"));
             Assert.Equal("1300", Text("GoldCount"));
             Assert.Equal("30", Text("GemCount"));

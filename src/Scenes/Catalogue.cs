@@ -16,12 +16,13 @@ namespace Scenes
             repertory.Buildings.Add(Building("House", "House", 1, 1, 1, 100, 0, 150, 50, 1, 5));
             repertory.Buildings.Add(Building("Well", "Decoration", 1, 2, 0, 50, 0, 60, 20, 0, 0));
             repertory.Buildings.Add(Building("Tower", "House", 2, 1, 1, 300, 3, 400, 100, 2, 0));
+            repertory.Buildings.Add(Building("Flowerbed", "Decoration", 1, 3, 0, 30, 0, 0, 0, 0, 0));
             return repertory;
         }
 
         public static List<string> BuildingList()
         {
-            return new List<string> {"House", "Well", "Tower"};
+            return new List<string> {"House", "Well", "Tower", "Flowerbed"};
         }
 
         static BuildingInfo Building(string name, string type, int level, int maxNum, int levelNum, int costGold, int costGem, int gainExp, int gainGold, int gainGem, int buyPrice)
