@@ -215,6 +215,7 @@ public class Guide : YcBehaviour
             Platform.LogEventWithParam("EnterGuideStep", "name", Guide.stepName);
             Target.SetActiveRecursively(true);
             CubeSelector.EnableClick = true;
+            CubeSelector.FixedPosition = false;
             Place.SetActiveRecursively(true);
             // Puts the player at a fixed spot so the target appears at a known offset. Position is
             // read again only after one frame.
@@ -707,7 +708,7 @@ public class Guide : YcBehaviour
         CubeSelector.EnableClick = false;
         CubeSelector.EnableHold = false;
         // Input starts locked: no click, no hold, fixed position. PlaceRemoveBlock enables click
-        // for its step and clears FixedPosition when it finishes.
+        // and clears FixedPosition for its step, so the selector follows the view to the target.
         CubeSelector.FixedPosition = true;
         Pref.DontSave = true;
         Platform.LogOnce("Tutorial_Start");

@@ -26,6 +26,7 @@ namespace Scenes
             MapObjects.Build(root, hud, panels);
             PanelObjects.Build(root, hud, panels);
             DebugObjects.Build(root, hud, panels);
+            TutorialObjects.Build(root, hud, panels);
         }
     }
 }

@@ -25,12 +25,7 @@ namespace Scenes
 
         public static void Build(GameObject root, GameObject hud, GameObject panels)
         {
-            var manager = root.GetComponentInChildren<BuildingManager>();
-            var types = new[] {"gold", "gem", "exp"};
-            SceneKit.Add<MainQuest>(root, "_MainQuest").mainItems = manager.Repertory.Buildings.Select((b, i) => new MainQuest.MainItem
-                {name = b.BuildingName, level = b.Level, rewardType = types[i % 3], rewardIcon = types[i % 3], rewardCount = i % 3 == 1 ? 5 * b.Level : 2 * b.CostGold}).ToList();
-            SceneKit.Add<DailyQuest>(root, "_DailyQuest").dailyItems = Quests.Select(q => new DailyQuest.DailyItem
-                {name = (string) q[0], iconName = (string) q[1], curCountKey = (string) q[1], maxCount = (int) q[2], rewardType = (string) q[3], rewardIcon = (string) q[3], rewardCountMin = (int) q[4], rewardCountMax = (int) q[5]}).ToList();
+            var manager = Singletons(root);
             SceneKit.Add<PlayTime>(root, "_PlayTime");
             SceneKit.Add<InitQuest>(root, "InitQuest");
             var buildings = SceneKit.Add<Buildings>(root, "Buildings");
@@ -101,6 +96,20 @@ namespace Scenes
             var badge = SceneKit.Sprite(show.gameObject, "Badge", "red_point").gameObject.AddComponent<AchievementRed>();
             badge.achievement = achievement;
             badge.achievementCount = SceneKit.Label(badge.gameObject, "Count", "");
+        }
+
+        /// <summary>
+        /// The main and daily quests, which the player's level, blocks and buildings count into.
+        /// </summary>
+        public static BuildingManager Singletons(GameObject root)
+        {
+            var manager = root.GetComponentInChildren<BuildingManager>();
+            var types = new[] {"gold", "gem", "exp"};
+            SceneKit.Add<MainQuest>(root, "_MainQuest").mainItems = manager.Repertory.Buildings.Select((b, i) => new MainQuest.MainItem
+                {name = b.BuildingName, level = b.Level, rewardType = types[i % 3], rewardIcon = types[i % 3], rewardCount = i % 3 == 1 ? 5 * b.Level : 2 * b.CostGold}).ToList();
+            SceneKit.Add<DailyQuest>(root, "_DailyQuest").dailyItems = Quests.Select(q => new DailyQuest.DailyItem
+                {name = (string) q[0], iconName = (string) q[1], curCountKey = (string) q[1], maxCount = (int) q[2], rewardType = (string) q[3], rewardIcon = (string) q[3], rewardCountMin = (int) q[4], rewardCountMax = (int) q[5]}).ToList();
+            return manager;
         }
 
         /// <summary>

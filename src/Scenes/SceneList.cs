@@ -13,6 +13,7 @@ namespace Scenes
         {
             Engine.RegisterScene("quality", QualityScene.Build);
             Engine.RegisterScene("begin", BeginScene.Build);
+            Engine.RegisterScene("guide", GuideScene.Build);
             Engine.RegisterScene("welcome", WelcomeScene.Build);
             Engine.RegisterScene("start", StartScene.Build);
             Engine.RegisterScene("game", GameScene.Build);
