@@ -140,6 +140,7 @@ public class ActorManager : MonoBehaviour
 
     private List<KeptAnimal> _kept;
     private readonly Dictionary<KeptAnimal, GameObject> _keptObjects = new Dictionary<KeptAnimal, GameObject>();
+    private readonly HashSet<GameObject> _npcs = new HashSet<GameObject>();
 
     private List<KeptAnimal> Kept
     {
@@ -158,27 +159,24 @@ public class ActorManager : MonoBehaviour
             Kept.Add(kept);
             Pref.SetObj("Animals", Kept);
         }
-        var go = Spawn(name, kept.Position);
-        if (go != null) _keptObjects[kept] = go;
+        Spawn(kept);
     }
 
     /// <summary>
-    /// Brings the kept animals within distance of xz back into the world.
+    /// Brings the kept animals within distance of xz that are not in the world back into it.
     /// </summary>
     public void LoadAnimal(Vector2 xz, float distance)
     {
         foreach (var kept in Kept)
         {
             GameObject go;
-            if (_keptObjects.TryGetValue(kept, out go) && go != null && go.activeSelf && go.transform.parent == null) continue;
-            if (Vector2.Distance(xz, new Vector2(kept.Position.x, kept.Position.z)) > distance) continue;
-            go = Spawn(kept.Name, kept.Position);
-            if (go != null) _keptObjects[kept] = go;
+            if (_keptObjects.TryGetValue(kept, out go) && go.activeSelf && go.transform.parent == null) continue;
+            if (Vector2.Distance(xz, new Vector2(kept.Position.x, kept.Position.z)) <= distance) Spawn(kept);
         }
     }
 
     /// <summary>
-    /// Brings wild animals from the pools onto the ground around position.
+    /// Brings wild animals from the pools onto the ground WildRange away from position.
     /// </summary>
     public void CreateAnimals(Vector3 position)
     {
@@ -186,25 +184,31 @@ public class ActorManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Brings the villagers from their pools onto the ground within distance of xz.
+    /// Puts the villagers that were put away back in their pools, then brings every pooled
+    /// villager onto the ground distance away from xz.
     /// </summary>
     public void LoadNpcs(Vector2 xz, float distance)
     {
-        SpawnAround<AiPerson>(xz, distance, int.MaxValue);
+        foreach (var npc in _npcs) if (npc != null && !npc.activeSelf) GameObjectManager.Instance.Release(npc);
+        _npcs.UnionWith(SpawnAround<AiPerson>(xz, distance, int.MaxValue));
     }
 
-    private void SpawnAround<T>(Vector2 xz, float distance, int count) where T : Creature
+    private List<GameObject> SpawnAround<T>(Vector2 xz, float distance, int count) where T : Creature
     {
-        if (GameObjectManager.Instance == null) return;
+        var spawned = new List<GameObject>();
+        if (GameObjectManager.Instance == null) return spawned;
         var slots = GameObjectManager.Instance.transform.Cast<Transform>()
             .Where(slot => slot.childCount > 0 && slot.GetChild(0).GetComponent<T>() != null).ToList();
         for (int i = 0; i < count && slots.Count > 0; i++)
         {
             var slot = slots[UnityEngine.Random.Range(0, slots.Count)];
-            var spot = xz + UnityEngine.Random.insideUnitCircle * distance;
+            var spot = xz + UnityEngine.Random.insideUnitCircle.normalized * distance;
             var ground = Ground(Mathf.FloorToInt(spot.x), Mathf.FloorToInt(spot.y));
-            if (ground == null || Spawn(slot.name, ground.Value) == null) slots.Remove(slot);
+            var go = ground == null ? null : Spawn(slot.name, ground.Value);
+            if (go == null) slots.Remove(slot);
+            else spawned.Add(go);
         }
+        return spawned;
     }
 
     /// <summary>
@@ -220,14 +224,28 @@ public class ActorManager : MonoBehaviour
         return null;
     }
 
-    private static GameObject Spawn(string name, Vector3 position)
+    /// <summary>
+    /// Puts a kept animal in the world, adding one to its pool when the pool is out of them.
+    /// </summary>
+    private void Spawn(KeptAnimal kept)
     {
-        var go = GameObjectManager.Instance == null ? null : GameObjectManager.Instance.Obtain(name);
+        if (GameObjectManager.Instance == null) return;
+        var slot = GameObjectManager.Instance.transform.Find(kept.Name);
+        if (slot != null && slot.childCount == 0) slot.GetComponent<GameObjectItem>().LoadGo();
+        var go = Spawn(kept.Name, kept.Position);
+        if (go != null) _keptObjects[kept] = go;
+    }
+
+    private GameObject Spawn(string name, Vector3 position)
+    {
+        var go = GameObjectManager.Instance.Obtain(name);
         if (go == null) return null;
+        foreach (var pair in _keptObjects.Where(p => p.Value == go).ToList()) _keptObjects.Remove(pair.Key);
         go.transform.parent = null;
         var creature = go.GetComponent<Creature>();
         creature.Info = new Actor.ActorInfo {Position = position, Rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0)};
         creature.Init();
+        creature.UpdatePosition();
         return go;
     }
 }

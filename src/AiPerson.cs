@@ -224,8 +224,8 @@ public class AiPerson : Creature
             }
 
             // Stays Running until forward is within 0.1 of the flat direction to Target, so
-            // walking starts only after facing it.
-            if (Vector3.Distance(Animal.transform.forward, dir) < 0.1f) {
+            // walking starts only after facing it, or at once when already on it.
+            if (dir.magnitude <= 0.01f || Vector3.Distance(Animal.transform.forward, dir) < 0.1f) {
                 return BehaviourTreeStatus.Success;
             }
             return BehaviourTreeStatus.Running;
@@ -410,6 +410,7 @@ public class AiPerson : Creature
         JumpDetect.Clear();
 
         base.Init();
+        BuildTree();
     }
     /// <summary>
     /// Adds three child trigger boxes on the Checker layer, sized from this object's BoxCollider,

@@ -188,8 +188,8 @@ public class Animal : Creature
                 
 
             // Begin stays Running while the animal turns, so walking starts only once it roughly
-            // faces the target.
-            if (Vector3.Distance(Animal.transform.forward, dir) < 0.1f)
+            // faces the target or already stands on it.
+            if (dir.magnitude <= 0.01f || Vector3.Distance(Animal.transform.forward, dir) < 0.1f)
             {
                 return BehaviourTreeStatus.Success;
             }
@@ -406,10 +406,11 @@ public class Animal : Creature
 
     public override void Init()
     {
-        // A reused animal starts with no stale detections.
+        // A reused animal starts with no stale detections, idle time or walk target.
         FrontDetect.Clear();
         JumpDetect.Clear();
         base.Init();
+        BuildTree();
 
         
         

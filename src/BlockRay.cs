@@ -54,7 +54,7 @@ public class BlockRay
   public static bool RaycastEmpty(Ray ray, out Vector3i block, float distance, bool ignoreTrigger = false)
   {
     Vector3 hit = new Vector3();
-    bool result = true;
+    bool result = false;
     VoxelRaycast.Raycast(ray, distance, (b, face) =>
     {
       if (b.y < 0 || b.y >= Config.ChunkY)

@@ -9,7 +9,7 @@ namespace Scenes
     /// </summary>
     public static class ItemObjects
     {
-        static readonly string[] Animals = {"xiong", "mao", "niu", "ji", "lu", "yazi", "changjinglu", "tuzi", "hema", "ma", "shizi", "zhu", "xiniu", "yang", "lang", "baozi"};
+        internal static readonly string[] Animals = {"xiong", "mao", "niu", "ji", "lu", "yazi", "changjinglu", "tuzi", "hema", "ma", "shizi", "zhu", "xiniu", "yang", "lang", "baozi"};
 
         public static void Build(GameObject root, GameObject hud, GameObject panels)
         {

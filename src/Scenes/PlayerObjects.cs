@@ -27,6 +27,7 @@ namespace Scenes
             SceneKit.Add<Achievement>(root, "Achievement");
 
             var player = SceneKit.Child(root, "Player", typeof(Rigidbody), typeof(BoxCollider), typeof(Backpack), typeof(Player), typeof(PlayerController));
+            player.layer = LayerMask.NameToLayer("Player");
             player.GetComponent<BoxCollider>().size = new Vector3(0.6f, 2, 0.6f);
             player.rigidbody.freezeRotation = true;
             var script = player.GetComponent<Player>();

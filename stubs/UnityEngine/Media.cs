@@ -19,6 +19,7 @@ namespace UnityEngine
         public bool legacy = true;
     }
 
+    [Serializable]
     public class AnimationState
     {
         public AnimationClip clip;
@@ -34,7 +35,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        [SerializeField] List<AnimationState> states = new List<AnimationState>();
         AnimationState playing;
         float startTime;
         public AnimationClip clip;

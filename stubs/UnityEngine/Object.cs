@@ -95,7 +95,7 @@ namespace UnityEngine
             return dst;
         }
 
-        static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             for (var type = src.GetType(); type != null && type != typeof(Component) && type != typeof(Object); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -124,6 +124,14 @@ namespace UnityEngine
                 var nl = (IList)Activator.CreateInstance(v.GetType());
                 foreach (var e in list) nl.Add(Remap(e, map));
                 return nl;
+            }
+            // Unity serializes a [Serializable] class of the game's by value: each clone gets its own.
+            var type = v == null ? null : v.GetType();
+            if (type != null && type.IsClass && type.IsSerializable && !(v is Delegate) && !type.Assembly.GetName().Name.StartsWith("System") && type.Assembly != typeof(object).Assembly)
+            {
+                var copy = Activator.CreateInstance(type, true);
+                CopyFields(v, copy, map);
+                return copy;
             }
             return v;
         }

@@ -122,6 +122,15 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~4, AllLayers = ~0, IgnoreRaycastLayer = 4;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+        static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
+        /// <summary>The layer collision matrix: bodies on these two layers pass through each other.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var key = Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
+            if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers.Contains(Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2)); }
 
         static List<Collider> Colliders() { return Object.FindObjectsOfType<Collider>().Where(c => c.Live).ToList(); }
 
@@ -165,13 +174,17 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var all = Colliders();
+            var boxes = all.ToDictionary(c => c, c => c.bounds);
+            var bodies = all.ToDictionary(c => c, c => c.attachedRigidbody);
             foreach (var rb in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
                 rb.velocity *= Mathf.Clamp01(1 - rb.drag * dt);
-                var own = all.Where(c => c.attachedRigidbody == rb && !c.isTrigger).ToList();
-                var others = all.Where(c => c.attachedRigidbody != rb && !c.isTrigger).ToList();
+                var own = all.Where(c => bodies[c] == rb && !c.isTrigger).ToList();
+                // Only colliders within this step's reach can be touched (a block of margin for those moved before).
+                var reach = own.Select(c => c.bounds).ToList();
+                var others = all.Where(c => bodies[c] != rb && !c.isTrigger && !GetIgnoreLayerCollision(rb.gameObject.layer, c.gameObject.layer) && reach.Any(b => { b.Expand(rb.velocity.magnitude * dt * 2 + 2); return b.Intersects(boxes[c]); })).ToList();
                 foreach (var mine in own)
                     foreach (var other in others) Depenetrate(rb, mine.bounds, other.bounds);
                 var v = rb.velocity;
@@ -223,9 +236,11 @@ namespace UnityEngine
         static void Triggers(List<Collider> all)
         {
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            var boxes = all.ToDictionary(c => c, c => c.bounds);
+            var bodies = all.ToDictionary(c => c, c => c.attachedRigidbody);
             foreach (var trigger in all.Where(c => c.isTrigger))
                 foreach (var other in all)
-                    if (other != trigger && (trigger.attachedRigidbody != null || other.attachedRigidbody != null) && other.attachedRigidbody != trigger.attachedRigidbody && Overlap(trigger.bounds, other.bounds))
+                    if (other != trigger && Overlap(boxes[trigger], boxes[other]) && (bodies[trigger] != null || bodies[other] != null) && bodies[other] != bodies[trigger])
                         now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
             foreach (var pair in now)
             {

@@ -207,7 +207,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         bool _enabled = true;
-        Material[] _materials = new Material[0];
+        [SerializeField] Material[] _materials = new Material[0];
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public bool castShadows { get; set; }
         public bool receiveShadows { get; set; }
