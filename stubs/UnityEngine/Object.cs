@@ -129,7 +129,8 @@ namespace UnityEngine
             var type = v == null ? null : v.GetType();
             if (type != null && type.IsClass && type.IsSerializable && !(v is Delegate) && !type.Assembly.GetName().Name.StartsWith("System") && type.Assembly != typeof(object).Assembly)
             {
-                var copy = Activator.CreateInstance(type, true);
+                var copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(type, true) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
                 CopyFields(v, copy, map);
                 return copy;
             }
