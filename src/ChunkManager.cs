@@ -31,9 +31,7 @@ public class ChunkManager : MonoBehaviour
     /// </summary>
     public void Init()
     {
-        if (World == null) World = FindObjectOfType<UnityWorld>();
-        if (Clouds == null) Clouds = FindObjectOfType<CloudManager>();
-        if (Clouds != null) Clouds.Init();
+        Clouds.Init();
         _owner = this;
         _blockListener = OnBlock;
         _worldListener = OnWorld;
@@ -76,7 +74,7 @@ public class ChunkManager : MonoBehaviour
         _chunks[pos] = chunk;
         Index[pos] = new WeakReference(chunk);
         chunk.gameObject.SetActive(true);
-        if (Clouds != null) Clouds.CreateCloud(data);
+        Clouds.CreateCloud(data);
     }
 
     private void Removed(Vector2i pos)
@@ -85,7 +83,7 @@ public class ChunkManager : MonoBehaviour
         if (!_chunks.TryGetValue(pos, out chunk)) return;
         _chunks.Remove(pos);
         Index.Remove(pos);
-        if (Clouds != null) Clouds.RemoveCloud(chunk.Data);
+        Clouds.RemoveCloud(chunk.Data);
         chunk.State = Chunk.ChunkState.Died;
         chunk.Active = false;
         chunk.Save();
@@ -95,26 +93,7 @@ public class ChunkManager : MonoBehaviour
 
     private Chunk NewChunk()
     {
-        if (ChunkPrefab != null)
-        {
-            var obj = (GameObject)Instantiate(ChunkPrefab);
-            return obj.GetComponent<Chunk>();
-        }
-        var root = new GameObject("Chunk");
-        root.SetActive(false);
-        var chunk = root.AddComponent<Chunk>();
-        chunk.Opaque = Part(root, "Opaque");
-        chunk.AlphaTest = Part(root, "AlphaTest");
-        chunk.Transparent = Part(root, "Transparent");
-        return chunk;
-    }
-
-    private static MeshFilter Part(GameObject root, string name)
-    {
-        var part = new GameObject(name);
-        part.transform.parent = root.transform;
-        part.AddComponent<MeshRenderer>();
-        return part.AddComponent<MeshFilter>();
+        return ((GameObject)Instantiate(ChunkPrefab)).GetComponent<Chunk>();
     }
 
     private void OnDestroy()
