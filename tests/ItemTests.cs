@@ -15,7 +15,7 @@ public class ItemTests
     {
         run.Load("game").Type("wait 1");
         var player = GameRun.The<Player>();
-        player.transform.position = new Vector3(0.5f, 6, 0.5f);
+        player.transform.position = new Vector3(0, 6, 0.5f);
         GameRun.The<UnityWorld>().AddBlock(Wall, 4);
         run.Type("wait 0.2");
         return player;

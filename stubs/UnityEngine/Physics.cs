@@ -136,9 +136,10 @@ namespace UnityEngine
 
         internal static RaycastHit Hit(Collider c, Ray ray, float d)
         {
-            var p = ray.GetPoint(d); var b = c.bounds;
-            var rel = p - b.center; var n = Vector3.zero; float best = -1;
-            for (int i = 0; i < 3; i++) { var f = Mathf.Abs(rel[i]) / Mathf.Max(b.extents[i], 1e-6f); if (f > best) { best = f; n = Vector3.zero; n[i] = Mathf.Sign(rel[i]); } }
+            var p = ray.GetPoint(d); var b = c.bounds; var dir = ray.direction;
+            var n = Vector3.zero; float best = float.NegativeInfinity;
+            // The face the ray enters through: the axis whose slab it enters last.
+            for (int i = 0; i < 3; i++) { if (dir[i] == 0) continue; var f = ((dir[i] > 0 ? b.min[i] : b.max[i]) - ray.origin[i]) / dir[i]; if (f > best) { best = f; n = Vector3.zero; n[i] = -Mathf.Sign(dir[i]); } }
             return new RaycastHit { point = p, normal = n, distance = d, collider = c };
         }
 
