@@ -135,7 +135,7 @@ public class BuildingTests
             Assert.Equal("+ 60", Text("EarnXp"));
             Assert.Null(GameRun.Find("EarnGem"));
             Assert.Null(GameRun.Find("BuildingState"));
-            run.Type("wait 1", "click CloseFinish");
+            run.Type("wait 1.2", "click CloseFinish");
             Assert.NotNull(GameRun.Find("FullAd"));
             run.NoErrors();
         }

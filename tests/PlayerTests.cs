@@ -66,7 +66,9 @@ public class PlayerTests
         using (var run = new GameRun())
         {
             var player = EnterGame(run);
-            run.Type("click Fly", "press Up", "wait 1", "release Up");
+            run.Type("click Fly", "wait 1");
+            Assert.True(player.transform.position.y > 6.1f);
+            run.Type("press Up", "wait 1", "release Up");
             Assert.Equal(PlayerController.MoveState.Fly, player.GetComponent<PlayerController>().State);
             Assert.False(player.rigidbody.useGravity);
             var high = player.transform.position.y;

@@ -284,18 +284,29 @@ namespace UnityEngine
 
         // ---- the frame ----
         /// <summary>Runs one 1/30 s frame: Start, FixedUpdate and physics, Update, coroutines, LateUpdate, end of frame, destruction, level loading.</summary>
-        public static void Step()
+        public static void Step() { FixedPhase(); UpdatePhase(); }
+
+        static void FixedPhase()
         {
             Time.Advance();
+            StartNew();
+            foreach (var b in LiveBehaviours()) if (started.Contains(b) && IsLive(b)) Call(b, "FixedUpdate", null);
+            Physics.Step(Time.fixedDeltaTime);
+            RunCoroutines(co => co.wait is WaitForFixedUpdate);
+        }
+
+        static void StartNew()
+        {
             foreach (var b in LiveBehaviours().Where(b => !started.Contains(b)))
             {
                 if (!IsLive(b) || started.Contains(b)) continue;
                 started.Add(b);
                 Call(b, "Start", null);
             }
-            foreach (var b in LiveBehaviours()) if (started.Contains(b) && IsLive(b)) Call(b, "FixedUpdate", null);
-            Physics.Step(Time.fixedDeltaTime);
-            RunCoroutines(co => co.wait is WaitForFixedUpdate);
+        }
+
+        static void UpdatePhase()
+        {
             foreach (var b in LiveBehaviours()) if (started.Contains(b) && IsLive(b)) Call(b, "Update", null);
             RunCoroutines(ReadyInUpdate);
             foreach (var b in LiveBehaviours()) if (started.Contains(b) && IsLive(b)) Call(b, "LateUpdate", null);
@@ -345,8 +356,11 @@ namespace UnityEngine
                 case "key": Input.Press(args[0]); break;
                 case "keyup": Input.Release(args[0]); break;
                 default:
-                    if (!CommandHandlers.Any(h => h(verb, args))) { Out.WriteLine("Unknown command: " + line); return; }
-                    break;
+                    // The UI's input comes during Update, after the frame's fixed step, as NGUI delivers it.
+                    FixedPhase();
+                    try { if (!CommandHandlers.Any(h => h(verb, args))) Out.WriteLine("Unknown command: " + line); }
+                    finally { if (!Quitting) { StartNew(); UpdatePhase(); } }
+                    return;
             }
             if (!Quitting) Step();
         }
