@@ -27,7 +27,9 @@ public class DailyMissionBtn : MonoBehaviour {
 	}
 
     void UpdateMission(string data) {
-        if (data.Equals ("UpdateDailyMission")) {
+        // A main-quest update counts once the day's quests are set up (LastLoginQuest is written
+        // after DailyQuest1 and DailyQuest2).
+        if (data.Equals ("UpdateDailyMission") || (data.Equals ("UpdateMainQuest") && Pref.HasKey ("LastLoginQuest"))) {
             // Cleared first so the dot shows only while a condition below holds, including after
             // rewards are claimed.
             redPoint.SetActiveRecursively(false);

@@ -126,7 +126,7 @@ public class QuestTests
             run.Type("touch 640 360");
             Assert.Equal(50, Pref.GetInt("UseBlockNum"));
             Shown(true, "RedPoint");
-            EventManager.Instance.Post("UpdateMainQuest");
+            MainQuest.Instance.FinishBuilding("House");
             Shown(true, "RedPoint");
 
             run.Type("click Missions");
@@ -142,6 +142,8 @@ public class QuestTests
             Assert.IsType<AnimalItem>(paid);
             Shown(false, "ClaimTask1");
             Shown(true, "Task1/Claimed");
+            Shown(true, "RedPoint");
+            run.Type("click ClaimMain");
             Shown(false, "RedPoint");
             run.NoErrors();
         }
