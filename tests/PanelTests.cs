@@ -20,7 +20,10 @@ public class PanelTests
         {
             var first = InGame();
             Assert.Equal(8, GameRun.The<Player>().Area);
-            first.Type("click Settings", "drag Sensitivity 50 0", "drag ViewDist -75 0", "click SoundOn", "click NotiOn");
+            first.Type("click Settings");
+            Assert.Equal("100%", Text("SensitivityLabel"));
+            Assert.Equal("128m", Text("ViewDistLabel"));
+            first.Type("drag Sensitivity 50 0", "drag ViewDist -75 0", "click SoundOn", "click NotiOn");
             Assert.Equal("150%", Text("SensitivityLabel"));
             Assert.Equal("96m", Text("ViewDistLabel"));
             Assert.Equal(1f, Pref.GetFloat("Sensitivity", 0));
@@ -34,6 +37,7 @@ public class PanelTests
                 Assert.Equal(6, GameRun.The<Player>().Area);
                 Assert.Equal(0, AudioListener.volume);
                 second.Type("click Settings");
+                Assert.Equal("150%", Text("SensitivityLabel"));
                 Assert.Null(GameRun.Find("SoundOn"));
                 Assert.NotNull(GameRun.Find("NotiOff"));
                 Assert.Equal(0f, GameRun.Find("ViewDist").GetComponent<UISlider>().value);

@@ -193,10 +193,16 @@ public class UIProgressBar : MonoBehaviour
             mValue = v;
             var s = foregroundWidget as UISprite;
             if (s != null) s.fillAmount = this.value;
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = null; }
+            Notify();
         }
+    }
+    /// <summary>A bar tells its onChange once when it starts, so what shows its value is filled.</summary>
+    void Start() { Notify(); }
+    void Notify()
+    {
+        current = this;
+        try { EventDelegate.Execute(onChange); }
+        finally { current = null; }
     }
     public float sliderValue { get { return value; } set { this.value = value; } }
 }
