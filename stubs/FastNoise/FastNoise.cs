@@ -7,14 +7,13 @@ public class FastNoise
     public enum Interp { Linear, Hermite, Quintic }
     public enum FractalType { FBM, Billow, RigidMulti }
 
-    public readonly int Seed;
     public float Frequency = 0.01f;
     public Interp Interpolation = Interp.Quintic;
     public NoiseType Noise = NoiseType.Simplex;
     public FractalType Fractal = FractalType.FBM;
     public int Octaves = 3;
 
-    public FastNoise(int seed = 1337) { Seed = seed; }
+    public FastNoise(int seed = 1337) { }
 
     public void SetFrequency(float frequency) { Frequency = frequency; }
     public void SetInterp(Interp interp) { Interpolation = interp; }

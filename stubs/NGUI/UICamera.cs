@@ -22,14 +22,13 @@ public class UICamera : MonoBehaviour
     public static Camera currentCamera;
     public static MouseOrTouch currentTouch;
     public static int currentTouchID = -100;
-    public static GameObject fallThrough, genericEventHandler, hoveredObject, selectedObject;
+    public static GameObject fallThrough;
     public static Vector2 lastTouchPosition;
     static readonly Dictionary<int, MouseOrTouch> touches = new Dictionary<int, MouseOrTouch>();
     static readonly Dictionary<string, int> pressedByName = new Dictionary<string, int>();
     public static int touchCount { get { return touches.Count; } }
     public static MouseOrTouch GetTouch(int id) { MouseOrTouch t; return touches.TryGetValue(id, out t) ? t : null; }
     public Camera cachedCamera { get { return GetComponent<Camera>(); } }
-    public bool useMouse = true, useTouch = true;
 
     static UICamera()
     {

@@ -16,18 +16,7 @@ public class BetterList<T> : IEnumerable<T>
         if (size == buffer.Length) Array.Resize(ref buffer, Math.Max(8, size * 2));
         buffer[size++] = item;
     }
-    public bool Remove(T item)
-    {
-        int i = Array.IndexOf(buffer, item, 0, size);
-        if (i < 0) return false;
-        RemoveAt(i);
-        return true;
-    }
-    public void RemoveAt(int i) { Array.Copy(buffer, i + 1, buffer, i, size - i - 1); buffer[--size] = default(T); }
-    public bool Contains(T item) { return Array.IndexOf(buffer, item, 0, size) >= 0; }
     public void Clear() { size = 0; buffer = new T[0]; }
-    public T[] ToArray() { var a = new T[size]; Array.Copy(buffer, a, size); return a; }
-    public void Sort(Comparison<T> comparer) { Array.Sort(buffer, 0, size, Comparer<T>.Create(comparer)); }
     public IEnumerator<T> GetEnumerator() { for (int i = 0; i < size; i++) yield return buffer[i]; }
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 }
@@ -42,7 +31,6 @@ public class EventDelegate
     /// <summary>A method named on a target, as a scene wires a button.</summary>
     public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
     public bool oneShot;
-    public bool isValid { get { return callback != null || target != null; } }
     public void Execute()
     {
         if (callback != null) callback();
@@ -57,41 +45,27 @@ public class EventDelegate
             if (d.oneShot) list.Remove(d);
         }
     }
-    public static void Add(List<EventDelegate> list, Callback call) { list.Add(new EventDelegate(call)); }
-    public static void Set(List<EventDelegate> list, Callback call) { list.Clear(); list.Add(new EventDelegate(call)); }
 }
 
 public class NGUIText { public enum Alignment { Automatic, Left, Center, Right, Justified } }
 
 public class UIAtlas : MonoBehaviour { }
-public class UIFont : MonoBehaviour { }
 
 public class UIWidget : MonoBehaviour
 {
-    public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
     public Color color = Color.white;
-    public int width = 100, height = 100, depth;
-    public Pivot pivot = Pivot.Center;
+    public int width = 100;
     public float alpha { get { return color.a; } set { color.a = value; } }
     public virtual Texture mainTexture { get; set; }
     public void SetDirty() { }
-    public void MarkAsChanged() { }
-    public void MakePixelPerfect() { }
-    public void SetDimensions(int w, int h) { width = w; height = h; }
 }
 
 public class UILabel : UIWidget
 {
     public enum Effect { None, Shadow, Outline }
-    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
     public string text = "";
-    public int fontSize = 20, maxLineCount;
     public Effect effectStyle;
-    public Color effectColor = Color.black;
     public NGUIText.Alignment alignment;
-    public Overflow overflowMethod;
-    public bool supportEncoding = true;
-    public UIFont bitmapFont;
 }
 
 public class UISprite : UIWidget
@@ -105,16 +79,11 @@ public class UISprite : UIWidget
 
 public class UITexture : UIWidget
 {
-    public Material material;
-    public Rect uvRect = new Rect(0, 0, 1, 1);
 }
 
 public class UIPanel : MonoBehaviour
 {
-    public float alpha = 1;
-    public int depth;
     public void SetDirty() { }
-    public void Refresh() { }
 }
 
 public class UIRoot : MonoBehaviour
@@ -127,20 +96,13 @@ public class UIRoot : MonoBehaviour
 
 public class UIStretch : MonoBehaviour
 {
-    public enum Style { None, Horizontal, Vertical, Both, BasedOnHeight, FillKeepingRatio, FitInternalKeepingRatio }
-    public Style style;
     public Vector2 relativeSize = Vector2.one;
-    public Camera uiCamera;
-    public GameObject container;
 }
 
 public class UIButtonColor : MonoBehaviour
 {
     public enum State { Normal, Hover, Pressed, Disabled }
-    public GameObject tweenTarget;
-    public Color defaultColor = Color.white, hover = Color.white, pressed = Color.gray, disabledColor = Color.gray;
     protected State mState;
-    public State state { get { return mState; } set { SetState(value, false); } }
     public virtual void SetState(State s, bool instant) { mState = s; }
 }
 
@@ -148,7 +110,6 @@ public class UIButton : UIButtonColor
 {
     public static UIButton current;
     public List<EventDelegate> onClick = new List<EventDelegate>();
-    public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
     public bool isEnabled
     {
         get { var c = collider; return enabled && (c == null || c.enabled); }
@@ -168,7 +129,6 @@ public class UIPlaySound : MonoBehaviour
     public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, Custom, OnEnable, OnDisable }
     public AudioClip audioClip;
     public Trigger trigger = Trigger.OnClick;
-    public float volume = 1, pitch = 1;
     /// <summary>How many times the sound was played (nothing is heard here).</summary>
     public int PlayCount;
     void OnClick() { if (trigger == Trigger.OnClick) Play(); }
@@ -180,7 +140,7 @@ public class UIProgressBar : MonoBehaviour
 {
     public static UIProgressBar current;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public UIWidget foregroundWidget, backgroundWidget, thumb;
+    public UIWidget foregroundWidget;
     public int numberOfSteps;
     float mValue = 1;
     public float value
@@ -204,7 +164,6 @@ public class UIProgressBar : MonoBehaviour
         try { EventDelegate.Execute(onChange); }
         finally { current = null; }
     }
-    public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
 public class UISlider : UIProgressBar
@@ -229,8 +188,6 @@ public class UIGrid : MonoBehaviour
     }
     public Transform GetChild(int index) { var l = GetChildList(); return index < l.size ? l[index] : null; }
     public void AddChild(Transform t) { t.parent = transform; Reposition(); }
-    public void AddChild(Transform t, bool sort) { AddChild(t); }
-    public bool RemoveChild(Transform t) { if (t.parent != transform) return false; t.parent = null; Reposition(); return true; }
     public void Reposition()
     {
         int i = 0;
@@ -247,8 +204,7 @@ public class UIGrid : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-    public int columns;
-    public bool sorted, hideInactive = true, repositionNow;
+    public bool hideInactive = true, repositionNow;
     public List<Transform> children { get { return transform.Cast<Transform>().Where(t => !hideInactive || t.gameObject.activeSelf).ToList(); } }
     public void Reposition() { int i = 0; foreach (var t in children) t.localPosition = new Vector3(0, -100 * i++, 0); repositionNow = false; }
     void Update() { if (repositionNow) Reposition(); }
@@ -257,9 +213,7 @@ public class UITable : MonoBehaviour
 public class UIScrollView : MonoBehaviour
 {
     public void ResetPosition() { }
-    public void UpdatePosition() { }
     public void Scroll(float delta) { }
-    public void MoveRelative(Vector3 relative) { transform.localPosition += relative; }
 }
 
 public class UIDragScrollView : MonoBehaviour { public UIScrollView scrollView; }
@@ -275,18 +229,10 @@ public class UITextList : MonoBehaviour
         if (Paragraphs.Count > paragraphHistory) Paragraphs.RemoveAt(0);
         if (textLabel != null) textLabel.text = string.Join("\n", Paragraphs.ToArray());
     }
-    public void Clear() { Paragraphs.Clear(); if (textLabel != null) textLabel.text = ""; }
 }
 
 public static class NGUITools
 {
-    public static float soundVolume = 1;
-    public static GameObject AddChild(GameObject parent)
-    {
-        var go = new GameObject();
-        if (parent != null) { go.transform.parent = parent.transform; go.transform.localPosition = Vector3.zero; go.layer = parent.layer; }
-        return go;
-    }
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
         var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
@@ -298,16 +244,11 @@ public static class NGUITools
         }
         return go;
     }
-    public static T AddChild<T>(GameObject parent) where T : Component { return AddChild(parent).AddComponent<T>(); }
     public static void Destroy(UnityEngine.Object obj)
     {
         var go = obj as GameObject;
         if (go != null) go.transform.parent = null;
         UnityEngine.Object.Destroy(obj);
     }
-    public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
     public static void SetActiveChildren(GameObject go, bool state) { foreach (Transform t in go.transform) t.gameObject.SetActive(state); }
-    public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
-    public static AudioSource PlaySound(AudioClip clip, float volume = 1, float pitch = 1) { return null; }
-    public static T FindInParents<T>(GameObject go) where T : Component { return go == null ? null : go.GetComponentInParent<T>(); }
 }

@@ -19,22 +19,16 @@ namespace UnityEngine
     }
 
     /// <summary>Reads a local file (file:// or a plain path) at once, as Android's StreamingAssets are read.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
-        public string url { get; private set; }
         public byte[] bytes { get; private set; }
-        public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1; } }
-        public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
         public WWW(string url)
         {
-            this.url = url;
             var path = url.StartsWith("file://") ? url.Substring(7) : url;
             try { bytes = File.ReadAllBytes(path); }
-            catch (Exception e) { error = e.Message; bytes = new byte[0]; }
+            catch (Exception) { bytes = new byte[0]; }
         }
-        public void Dispose() { }
     }
 
     /// <summary>
@@ -42,17 +36,13 @@ namespace UnityEngine
     /// machine's clock; IsOnline answers Online (a test may set it false); no video or full-screen
     /// ad is ever ready; Buy prints the request and never pays; every other call prints one line.
     /// </summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static bool Online = true;
-        public string ClassName { get; private set; }
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
-        public void Dispose() { }
+        public AndroidJavaObject(string className, params object[] args) { }
 
         public void CallStatic(string method, params object[] args) { Answer(method, args); }
         public T CallStatic<T>(string method, params object[] args) { return (T)Answer(method, args); }
-        public void Call(string method, params object[] args) { Answer(method, args); }
-        public T Call<T>(string method, params object[] args) { return (T)Answer(method, args); }
 
         object Answer(string method, object[] args)
         {
@@ -70,8 +60,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static T Load<T>(string path) where T : Object { return null; }
-        public static Object Load(string path) { return null; }
         /// <summary>Every live object of the type, inactive ones too.</summary>
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
@@ -84,6 +72,5 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }
 }

@@ -213,19 +213,6 @@ namespace UnityEngine
             return co.yieldFrame < Time.frameCount;
         }
 
-        /// <summary>Runs action after t seconds of game time.</summary>
-        internal static void Delay(float t, Action action)
-        {
-            var host = new GameObject("Delay") { dontDestroy = true }.AddComponent<MonoBehaviour>();
-            StartCoroutine(host, DelayRoutine(t, action, host.gameObject));
-        }
-        static IEnumerator DelayRoutine(float t, Action action, GameObject host)
-        {
-            yield return new WaitForSeconds(t);
-            action();
-            Object.Destroy(host);
-        }
-
         // ---- destruction ----
         internal static void Destroy(Object obj, bool immediate)
         {

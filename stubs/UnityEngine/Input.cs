@@ -16,29 +16,14 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2, Menu = 319
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
-    }
-
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>(), upFrame = new Dictionary<KeyCode, int>();
+        static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
         public static Vector3 mousePosition;
-        public static bool multiTouchEnabled { get; set; }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static Touch GetTouch(int i) { throw new ArgumentOutOfRangeException("i"); }
-        public static string inputString { get { return ""; } }
 
-        internal static void Reset() { held.Clear(); downFrame.Clear(); upFrame.Clear(); mousePosition = Vector3.zero; }
+        internal static void Reset() { held.Clear(); downFrame.Clear(); mousePosition = Vector3.zero; }
         internal static void EndFrame() { }
 
         static KeyCode Parse(string key)
@@ -60,29 +45,17 @@ namespace UnityEngine
 
         /// <summary>The typed `key KEY`: held down from the next frame until `keyup KEY`.</summary>
         public static void Press(string key) { var k = Parse(key); held.Add(k); downFrame[k] = Time.frameCount + 1; }
-        public static void Release(string key) { var k = Parse(key); held.Remove(k); upFrame[k] = Time.frameCount + 1; }
+        public static void Release(string key) { var k = Parse(key); held.Remove(k); }
 
         public static bool GetKey(KeyCode k) { return held.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { int f; return downFrame.TryGetValue(k, out f) && f == Time.frameCount; }
-        public static bool GetKeyUp(KeyCode k) { int f; return upFrame.TryGetValue(k, out f) && f == Time.frameCount; }
-        public static bool GetKey(string k) { return GetKey(Parse(k)); }
-        public static bool GetKeyDown(string k) { return GetKeyDown(Parse(k)); }
-        public static bool GetKeyUp(string k) { return GetKeyUp(Parse(k)); }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { foreach (var k in held) if (GetKeyDown(k)) return true; return false; } }
-
-        public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
 
         static KeyCode Button(string name)
         {
             switch (name) { case "Jump": return KeyCode.Space; case "Fire1": return KeyCode.LeftControl; case "Cancel": return KeyCode.Escape; case "Submit": return KeyCode.Return; }
             throw new ArgumentException("Input Button " + name + " is not setup.");
         }
-        public static bool GetButton(string name) { return GetKey(Button(name)); }
         public static bool GetButtonDown(string name) { return GetKeyDown(Button(name)); }
-        public static bool GetButtonUp(string name) { return GetKeyUp(Button(name)); }
 
         public static float GetAxis(string name)
         {
@@ -94,6 +67,5 @@ namespace UnityEngine
             }
             throw new ArgumentException("Input Axis " + name + " is not setup.");
         }
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
     }
 }

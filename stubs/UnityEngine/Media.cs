@@ -9,14 +9,11 @@ namespace UnityEngine
 {
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend, Additive }
 
     public class AnimationClip : Object
     {
-        public float length = 1, frameRate = 30;
+        public float length = 1;
         public WrapMode wrapMode;
-        public bool legacy = true;
     }
 
     [Serializable]
@@ -24,13 +21,10 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         public string name;
-        public float speed = 1, weight, normalizedSpeed = 1, time;
-        public int layer;
+        public float speed = 1, time;
         public bool enabled;
         public WrapMode wrapMode;
-        public AnimationBlendMode blendMode;
         public float length { get { return clip.length; } }
-        public float normalizedTime { get { return length <= 0 ? 0 : time / length; } set { time = value * length; } }
     }
 
     public class Animation : Behaviour, IEnumerable
@@ -39,21 +33,16 @@ namespace UnityEngine
         AnimationState playing;
         float startTime;
         public AnimationClip clip;
-        public bool playAutomatically = true, animatePhysics;
         public WrapMode wrapMode;
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
         public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-        public int GetClipCount() { return states.Count; }
-        public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
         public void AddClip(AnimationClip clip, string newName)
         {
             RemoveClip(newName);
             states.Add(new AnimationState { clip = clip, name = newName, wrapMode = clip.wrapMode });
         }
         public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
-        public bool Play() { return clip != null && Play(clip.name); }
-        public bool Play(PlayMode mode) { return Play(); }
         public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
         {
             var s = this[name];
@@ -62,12 +51,8 @@ namespace UnityEngine
             return true;
         }
         public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(name, mode); }
-        public void Blend(string name, float targetWeight = 1, float fadeLength = 0.3f) { }
-        public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { Play(name, mode); return this[name]; }
-        public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { return PlayQueued(name, queue, mode); }
         public void Stop() { if (playing != null) playing.enabled = false; playing = null; }
         public void Stop(string name) { if (playing != null && playing.name == name) Stop(); }
-        public void Sample() { }
         public bool isPlaying { get { return playing != null && IsPlaying(playing.name); } }
         public bool IsPlaying(string name)
         {
@@ -80,12 +65,9 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / Math.Max(frequency, 1) };
+            return new AudioClip { name = name, length = (float)lengthSamples / Math.Max(frequency, 1) };
         }
     }
 
@@ -93,48 +75,32 @@ namespace UnityEngine
     {
         float startTime = -1;
         public AudioClip clip;
-        public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500;
-        public bool mute, loop, playOnAwake = true, ignoreListenerVolume;
-        public float time { get; set; }
+        public float pitch = 1;
+        public bool loop;
         public bool isPlaying { get { return clip != null && startTime >= 0 && (loop || Time.time - startTime < clip.length); } }
         public void Play() { startTime = Time.time; }
-        public void Play(ulong delay) { Play(); }
         public void Stop() { startTime = -1; }
-        public void Pause() { startTime = -1; }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) { }
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume = 1;
-        public static bool pause;
     }
 
     [Serializable]
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public int tangentMode;
         public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0; }
+        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys;
-        public WrapMode preWrapMode, postWrapMode;
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-        public int length { get { return keys.Length; } }
-        public Keyframe this[int i] { get { return keys[i]; } }
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            var list = keys.ToList(); list.Add(key);
-            keys = list.OrderBy(k => k.time).ToArray();
-            return Array.FindIndex(keys, k => k.time == key.time);
-        }
         /// <summary>Hermite interpolation between the keys, clamped at the ends.</summary>
         public float Evaluate(float t)
         {

@@ -1,15 +1,11 @@
 // Stand-in for Unity's MonoBehaviour and coroutine types (the Unity engine is not here).
 using System;
 using System.Collections;
-using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string method, object value = null)
         {
@@ -20,17 +16,9 @@ namespace UnityEngine
             if (co != null) co.methodName = method;
             return co;
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(string method) { Engine.StopCoroutines(this, c => c.methodName == method); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-        public void StopCoroutine(Coroutine co) { Engine.StopCoroutines(this, c => c == co); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string method, float time) { StartCoroutine(Invoker(method, time, -1)).methodName = "Invoke:" + method; }
-        public void InvokeRepeating(string method, float time, float repeatRate) { StartCoroutine(Invoker(method, time, repeatRate)).methodName = "Invoke:" + method; }
-        public void CancelInvoke() { Engine.StopCoroutines(this, c => c.methodName != null && c.methodName.StartsWith("Invoke:")); }
-        public void CancelInvoke(string method) { StopCoroutine("Invoke:" + method); }
-        public bool IsInvoking(string method) { return Engine.HasCoroutine(this, c => c.methodName == "Invoke:" + method); }
         IEnumerator Invoker(string method, float time, float repeat)
         {
             if (time > 0) yield return new WaitForSeconds(time); else yield return null;
@@ -41,8 +29,6 @@ namespace UnityEngine
                 yield return new WaitForSeconds(repeat);
             } while (true);
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -70,8 +56,5 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; }
-        public AsyncOperation() { allowSceneActivation = true; }
     }
 }

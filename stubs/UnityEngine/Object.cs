@@ -16,8 +16,6 @@ namespace UnityEngine
         string _name = "";
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return _id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override int GetHashCode() { return _id; }
         public override bool Equals(object other) { return other is Object ? this == (Object)other : other == null && destroyed; }
@@ -32,19 +30,12 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return o != null; }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0) { Destroy(obj); return; }
-            Engine.Delay(t, () => Destroy(obj));
-        }
-        public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
         public static void DontDestroyOnLoad(Object obj)
         {
             var go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
             if (go != null) go.transform.root.gameObject.dontDestroy = true;
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
 
@@ -152,6 +143,4 @@ namespace UnityEngine
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     }
-
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 }

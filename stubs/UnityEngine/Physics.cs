@@ -11,20 +11,14 @@ namespace UnityEngine
     public enum ForceMode { Force, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     [Flags]
     public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
-        public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
-        public float mass = 1, drag, angularDrag = 0.05f;
+        public Vector3 velocity;
+        public bool useGravity = true, isKinematic, freezeRotation;
+        public float mass = 1, drag;
         public RigidbodyConstraints constraints;
-        public RigidbodyInterpolation interpolation;
-        public CollisionDetectionMode collisionDetectionMode;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
@@ -36,11 +30,8 @@ namespace UnityEngine
             }
         }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
         public void Sleep() { velocity = Vector3.zero; }
         public void WakeUp() { }
-        public bool IsSleeping() { return velocity == Vector3.zero; }
     }
 
     public class Collider : Component
@@ -48,7 +39,6 @@ namespace UnityEngine
         bool _enabled = true;
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public bool isTrigger;
-        public PhysicMaterial material, sharedMaterial;
         public Rigidbody attachedRigidbody { get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
         internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
         public Bounds bounds
@@ -63,14 +53,6 @@ namespace UnityEngine
             }
         }
         internal bool Live { get { return _enabled && !destroyed && gameObject.activeInHierarchy; } }
-        public bool Raycast(Ray ray, out RaycastHit hit, float distance)
-        {
-            hit = new RaycastHit();
-            float d;
-            if (!Live || !bounds.IntersectRay(ray, out d) || d > distance) return false;
-            hit = Physics.Hit(this, ray, d);
-            return true;
-        }
         public Vector3 ClosestPointOnBounds(Vector3 p) { return bounds.ClosestPoint(p); }
     }
 
@@ -84,42 +66,20 @@ namespace UnityEngine
         public Vector3 center; public float radius = 0.5f;
         internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2); } }
     }
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center; public float radius = 0.5f, height = 2; public int direction = 1;
-        internal override Bounds LocalBounds { get { var s = Vector3.one * radius * 2; s[direction] = Mathf.Max(height, radius * 2); return new Bounds(center, s); } }
-    }
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh; public bool convex;
-        internal override Bounds LocalBounds { get { return sharedMesh == null ? new Bounds() : sharedMesh.bounds; } }
-    }
-    public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
-    public class ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }
-    public class Collision
-    {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
-    }
+    public class Collision { }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~4, AllLayers = ~0, IgnoreRaycastLayer = 4;
+        public const int DefaultRaycastLayers = ~4, AllLayers = ~0;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
         static readonly HashSet<int> ignoredLayers = new HashSet<int>();
@@ -136,11 +96,11 @@ namespace UnityEngine
 
         internal static RaycastHit Hit(Collider c, Ray ray, float d)
         {
-            var p = ray.GetPoint(d); var b = c.bounds; var dir = ray.direction;
+            var b = c.bounds; var dir = ray.direction;
             var n = Vector3.zero; float best = float.NegativeInfinity;
             // The face the ray enters through: the axis whose slab it enters last.
             for (int i = 0; i < 3; i++) { if (dir[i] == 0) continue; var f = ((dir[i] > 0 ? b.min[i] : b.max[i]) - ray.origin[i]) / dir[i]; if (f > best) { best = f; n = Vector3.zero; n[i] = -Mathf.Sign(dir[i]); } }
-            return new RaycastHit { point = p, normal = n, distance = d, collider = c };
+            return new RaycastHit { normal = n, distance = d, collider = c };
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -154,17 +114,6 @@ namespace UnityEngine
             }
             return hits.ToArray();
         }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
-
-        public static bool Raycast(Ray ray, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            var hits = RaycastAll(ray, distance, layerMask).Where(h => !h.collider.isTrigger).OrderBy(h => h.distance).ToList();
-            hit = hits.FirstOrDefault();
-            return hits.Count > 0;
-        }
-        public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
         public void Encapsulate(Bounds bounds) { Encapsulate(bounds.center - bounds.extents); Encapsulate(bounds.center + bounds.extents); }
         public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
-        public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
 
         public bool Intersects(Bounds bounds)
         {
@@ -36,7 +35,6 @@ namespace UnityEngine
         public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
         public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
 
-        public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
         // Distance to the entry point (negative when the ray starts inside), as Unity's IntersectRayAABB.
         public bool IntersectRay(Ray ray, out float distance)
         {

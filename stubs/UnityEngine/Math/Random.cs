@@ -16,7 +16,6 @@ namespace UnityEngine
             get { return s_Seed; }
             set { lock (s_Lock) { s_Seed = value; s_X = (uint)value; s_Y = s_X * 1812433253u + 1u; s_Z = s_Y * 1812433253u + 1u; s_W = s_Z * 1812433253u + 1u; } }
         }
-        public static void InitState(int seed) { Random.seed = seed; }
 
         // Xorshift128, as Unity.
         static uint NextUInt()
@@ -40,28 +39,9 @@ namespace UnityEngine
             return min;
         }
 
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f), ang = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(1f - z * z);
-                return new Vector3(r * Mathf.Cos(ang), r * Mathf.Sin(ang), z);
-            }
-        }
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(NextFloat(), 1f / 3f); } }
         public static Vector2 insideUnitCircle
         {
             get { float ang = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(NextFloat()); return new Vector2(r * Mathf.Cos(ang), r * Mathf.Sin(ang)); }
         }
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = NextFloat(), u2 = NextFloat() * 2f * Mathf.PI, u3 = NextFloat() * 2f * Mathf.PI;
-                float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-            }
-        }
-        public static Quaternion rotationUniform { get { return rotation; } }
     }
 }
