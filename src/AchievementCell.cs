@@ -44,9 +44,7 @@ public class AchievementCell : YcBehaviour
                     case "gem": _player.Backpack.Gem += Info.Recieve; break;
                     default:
                         var item = Item.FromString(Info.Item);
-                        // Item rewards always add exactly one item. Info.Recieve is only used for
-                        // coin and gem.
-                        item.SetCount(_player, item.Count(_player) + 1);
+                        item.SetCount(_player, item.Count(_player) + Info.Recieve);
                         break;
                 }
                 Pref.SetInt(Info.AchievementName, 2);

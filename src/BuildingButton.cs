@@ -137,8 +137,6 @@ public class BuildingButton : YcBehaviour
         }
         else
         {
-            // When both CostGold and CostGem are non-zero, no branch below runs and the labels
-            // keep their previous state.
             _button.isEnabled = _player.Level >= BuildingInfo.Level;
             if (BuildingInfo.CostGold == 0 && BuildingInfo.CostGem == 0)
             {
@@ -171,6 +169,18 @@ public class BuildingButton : YcBehaviour
                 Gold.text = BuildingInfo.CostGold.ToString();
                 Free.gameObject.SetActiveRecursively(false);
                 Gem.gameObject.SetActiveRecursively(false);
+            }
+            else
+            {
+                Free.transform.localScale = UnityEngine.Vector3.zero;
+                Gem.transform.localScale = UnityEngine.Vector3.one;
+                Gold.transform.localScale = UnityEngine.Vector3.one;
+
+                Gem.gameObject.SetActiveRecursively(true);
+                Gem.text = BuildingInfo.CostGem.ToString();
+                Gold.gameObject.SetActiveRecursively(true);
+                Gold.text = BuildingInfo.CostGold.ToString();
+                Free.gameObject.SetActiveRecursively(false);
             }
         }
     }

@@ -309,6 +309,7 @@ public class Daily : YcBehaviour, ISavable
     void OnEnable()
     {
         // Redrawn after the group enables and again one frame later, through UpdateLater.
+        GetComponent<YcGroup>().AfterEnable -= UpdateView;
         GetComponent<YcGroup>().AfterEnable += UpdateView;
 
         StartCoroutine(UpdateLater());

@@ -29,6 +29,7 @@ public class FastBuildButton : YcBehaviour
     }
 
     Cost cost;
+    bool costFree;
 
     void Start()
     {
@@ -64,11 +65,11 @@ public class FastBuildButton : YcBehaviour
 
     void UpdateBuilding()
     {
-        // Recomputed only when the building changes. Toggling Free for the same building does not
-        // change the cost until another building is selected.
-        if (current != map.Building)
+        // Recomputed only when the building or Free changes.
+        if (current != map.Building || costFree != Free)
         {
             current = map.Building;
+            costFree = Free;
             if (Free)
             {
                 cost = new Cost();

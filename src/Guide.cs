@@ -75,6 +75,7 @@ public class Guide : YcBehaviour
             {
                 _total.x += Mathf.Abs(Camera.x - _last.x);
                 _total.y += Mathf.Abs(Camera.y - _last.y);
+                _last = new Vector2(Camera.x, Camera.y);
                 if (_total.magnitude > Goal)
                 {
                     Finish();
@@ -117,6 +118,7 @@ public class Guide : YcBehaviour
             {
                 _total.x += Mathf.Abs(this.Player.transform.position.x - _last.x);
                 _total.y += Mathf.Abs(this.Player.transform.position.z - _last.y);
+                _last = new Vector2(this.Player.transform.position.x, this.Player.transform.position.z);
                 // The hand hint hides after a short distance of 2. The step itself needs the full
                 // Goal of 20.
                 if (_total.magnitude > 2f)
@@ -538,6 +540,8 @@ public class Guide : YcBehaviour
                 
                 _total.x += Mathf.Abs(Target.position.x - _last.x);
                 _total.y += Mathf.Abs(Target.position.z - _last.y);
+                _last.x = Target.position.x;
+                _last.y = Target.position.z;
                 // Ends the move step once the target has shifted by more than 4 units.
                 if (_total.magnitude > 4)
                 {

@@ -92,11 +92,15 @@ public class ItemCountDisplay : YcBehaviour
     {
         text = GetComponent<UILabel>();
         text.text = string.Empty;
-        // Start subscribes only for blocks; other types get their subscription only when Item is
-        // set again after Start.
+        // Start subscribes for an item set before it, as the setter does after it.
         if (Item != null && item.Info.Type == "Block")
         {
             player.Backpack.BlockCountChanged += UpdateBlockCount;
+            FocusUpdate();
+        }
+        else if (Item != null && (item.Info.Type == "Plant" || item.Info.Type == "Animal"))
+        {
+            player.Backpack.ItemCountChanged += UpdateItemCount;
             FocusUpdate();
         }
         // From here on the Item setter handles subscriptions itself.
@@ -140,10 +144,13 @@ public class ItemCountDisplay : YcBehaviour
 
     public void OnDestroy()
     {
-        // Only the block handler is removed here; a plant or animal handler stays on the backpack.
         if (Item != null && item.Info.Type == "Block")
         {
             player.Backpack.BlockCountChanged -= UpdateBlockCount;
+        }
+        else if (Item != null && (item.Info.Type == "Plant" || item.Info.Type == "Animal"))
+        {
+            player.Backpack.ItemCountChanged -= UpdateItemCount;
         }
     }
 

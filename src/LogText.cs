@@ -8,6 +8,10 @@ public class LogText : MonoBehaviour {
     void Awake() {
         Application.RegisterLogCallback(HandleLog);
     }
+
+    void OnDestroy() {
+        Application.RegisterLogCallback(null);
+    }
     
     // Update is called once per frame
     void Update() {
@@ -23,8 +27,8 @@ public class LogText : MonoBehaviour {
             output = logString;
         }
         if (type != LogType.Log) {
-            // Warnings and errors append their stack trace in NGUI red markup.
-            output += "[FF0000]" + stackTrace + "[-]";
+            // Warnings and errors put their stack trace under their message in NGUI red markup.
+            output = output.Insert(logString.Length, "[FF0000]" + stackTrace + "[-]");
         }
 
 

@@ -40,9 +40,9 @@ public class ShowButton : MonoBehaviour
         if (string.IsNullOrEmpty(ObjectName)) obj = Object;
         else
         {
-            // GameObject.Find only returns active objects, so a named target must already be
-            // active, or obj is null and the next line throws.
-            obj = GameObject.Find(ObjectName);
+            // GameObject.Find only returns active objects, so an inactive target is looked up by
+            // its name among all objects.
+            obj = GameObject.Find(ObjectName) ?? (GameObject) System.Array.Find(Resources.FindObjectsOfTypeAll(typeof(GameObject)), o => o.name == ObjectName);
             Debuger.Log(ObjectName + obj.ToString());
         }
 

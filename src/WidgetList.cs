@@ -29,8 +29,8 @@ public class WidgetList : MonoBehaviour
         public bool Singleton = true;
 
         /// <summary>
-        /// Weak references are never removed, so after a singleton is destroyed its count stays at
-        /// one.
+        /// References to destroyed objects are dropped at the next Insert, so a destroyed singleton
+        /// can be shown again.
         /// </summary>
         internal List<WeakReference> gameObjects = new List<WeakReference>();
     }
@@ -59,6 +59,7 @@ public class WidgetList : MonoBehaviour
         }
         else if (widget.Singleton)
         {
+            widget.gameObjects.RemoveAll(r => r.Target as GameObject == null);
             // A singleton is refused once any instance has been recorded.
             if (widget.gameObjects.Count != 0)
             {

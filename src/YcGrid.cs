@@ -21,9 +21,9 @@ public class YcGrid : MonoBehaviour
 
         if (List != null)
         {
-            // Split with no arguments breaks on any whitespace, so a text of "a b\nc" yields three
-            // items, and runs of whitespace yield empty items.
-            UpdateList(List.text.Split());
+            // Breaks on any whitespace and skips empty items, so a text of "a b\r\nc\n" yields three
+            // items.
+            UpdateList(List.text.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries));
         }
     }
 

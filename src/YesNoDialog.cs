@@ -13,16 +13,16 @@ public class YesNoDialog : MonoBehaviour {
         // just closes the dialog.
         Yes.onClick.Clear();
         Yes.onClick.Add(new EventDelegate(() => {
+            // Hidden before the callback runs, so it may call Show again.
+            gameObject.SetActiveRecursively(false);
             if (yes != null)
                 yes();
-            // The callback runs before hiding, so it may call Show again.
-            gameObject.SetActiveRecursively(false);
         }));
         No.onClick.Clear();
         No.onClick.Add(new EventDelegate(() => {
+            gameObject.SetActiveRecursively(false);
             if (no != null)
                 no();
-            gameObject.SetActiveRecursively(false);
         }));
     }
 }

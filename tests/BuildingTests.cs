@@ -156,7 +156,10 @@ public class BuildingTests
             Assert.Equal(Built, GameRun.The<UnityWorld>().State[1, 6, 1]);
 
             Stand(run, 10.5f, 0.5f);
-            run.Type("click Buildings", "wait 0.1", "click House", "click Place");
+            run.Type("click Buildings", "wait 0.1", "click Tower");
+            Assert.Equal("300", Text("Place/Gold"));
+            Assert.Equal("3", Text("Place/Gem"));
+            run.Type("click House", "click Place");
             Assert.Equal("[gold] 900", Text("FastBuild/Price"));
             run.Type("click FastBuild");
             Assert.NotNull(GameRun.Find("ShopPanel/CoinPage"));

@@ -60,8 +60,12 @@ public class GuideTests
             run.Type("click FinishBuilding", "wait 3", "click CloseFinish", "click Buildings", "wait 0.2");
             Assert.True(Shown("House/Lock"));
             Assert.False(Shown("Flowerbed/Lock"));
-            run.Type("click Flowerbed", "click Place", "wait 1", "press BuildingJoystick", "drag BuildingJoystick 200 0", "wait 1",
-                "release BuildingJoystick", "click FastBuild", "wait 3");
+            run.Type("click Flowerbed", "click Place", "wait 1", "press BuildingJoystick", "drag BuildingJoystick 40 0", "wait 0.2",
+                "release BuildingJoystick", "wait 1");
+            Assert.Equal("FastBuilding-Move", Logged(run, "EnterGuideStep").Last());
+            var gold = GameRun.The<Player>().Backpack.Gold;
+            run.Type("press BuildingJoystick", "drag BuildingJoystick 200 0", "wait 1", "release BuildingJoystick", "click FastBuild", "wait 3");
+            Assert.Equal(gold, GameRun.The<Player>().Backpack.Gold);
             Assert.Equal(3, manager.Count(b => b.Finish && b.Name == "Flowerbed"));
             Assert.Equal(Steps, Logged(run, "EnterGuideStep"));
             Assert.Equal(Steps, Logged(run, "FinishGuideStep"));
@@ -136,6 +140,12 @@ public class GuideTests
             Assert.Throws<Exception>(() => guide.LookAround.Play());
             Assert.Throws<Exception>(() => guide.Move.Finish());
             Assert.Equal(new[] {"LookAround"}, Logged(run, "EnterGuideStep"));
+            // Each step counts how far the view or the player went, not where it stopped.
+            run.Type("drag Input 10 0", "wait 2");
+            Assert.True(Shown("LookAroundHint"));
+            run.Type("drag Input 300 0", "wait 1", "drag Input 300 0", "wait 1",
+                "press Joystick", "drag Joystick 0 200", "wait 0.5", "release Joystick", "wait 2");
+            Assert.True(Shown("MoveHint"));
             run.Type("click Skip");
         }
     }

@@ -166,7 +166,7 @@ public class ItemTests
             var backpack = player.Backpack;
             run.Type("click Equip1", "touch 640 360");
             Assert.Null(GameRun.Find("BuyPlantAndAnimal/AnimalPage"));
-            Assert.NotNull(GameRun.Find("Pack/Plant-hua"));
+            Assert.Equal("0", Text("Pack/Plant-hua/Count"));
             Assert.Equal("100", Text("BuyPlantAndAnimal/Cost"));
             run.Type("click Buy");
             Assert.NotNull(GameRun.Find("ShopPanel/GemPage"));

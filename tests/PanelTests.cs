@@ -201,6 +201,12 @@ public class PanelTests
             run.Type("wait 0.1");
             Assert.True(copy == null);
             Assert.Throws<Exception>(() => WidgetList.Insert(new GameObject("Stranger")));
+            UnityEngine.Object.Destroy(((Rate)Resources.FindObjectsOfTypeAll(typeof(Rate))[0]).gameObject);
+            run.Type("wait 0.1");
+            var again = new GameObject("RatePrompt");
+            again.AddComponent<ManagedWidget>();
+            run.Type("wait 0.1");
+            Assert.True(again != null);
         }
     }
 }
