@@ -559,7 +559,7 @@ public class AiPerson : Creature
             if (_world.ChunkManager.Index.TryGetValue(chunkPos, out rf))
             {
                 Chunk chunk = rf.Target as Chunk;
-                if (chunk.Data.Ready)
+                if (chunk != null && chunk.Data.Ready)
                 {
                     // Scans from the top layer down; the first match is the surface.
                     for (int i = Config.ChunkY - 1; i >= 0; i--)
@@ -573,6 +573,7 @@ public class AiPerson : Creature
                     }
                     yield return new WaitForFixedUpdate();
                     transform.position = pos + new Vector3(0.5f, 2.5f, 0.5f);
+                    topCoroutine = null;
                     yield break;
                 }
                 yield return new WaitForFixedUpdate();

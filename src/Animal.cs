@@ -604,6 +604,7 @@ public class Animal : Creature
                     yield return new WaitForFixedUpdate();
                     // Placed at the block's centre, 2.5 above its base, after one physics step.
                     transform.position = (Vector3)pos + new Vector3(0.5f, 2.5f, 0.5f);
+                    topCoroutine = null;
                     yield break;
                 }
                 yield return new WaitForFixedUpdate();

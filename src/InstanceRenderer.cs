@@ -56,6 +56,8 @@ public class InstanceRenderer : MonoBehaviour
     private void UpdateAllData()
     {
         combinedMesh.vertices = _data.vertices.ToArray();
+        combinedMesh.normals = _data.normals.ToArray();
+        combinedMesh.tangents = _data.tangents.ToArray();
         combinedMesh.triangles = _data.triangles.ToArray();
         combinedMesh.uv = _data.uv.ToArray();
         combinedMesh.uv1 = _data.uv1.ToArray();

@@ -121,6 +121,8 @@ public class MapCamera : YcBehaviour
         _player.rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY;
         center.Clear();
         center.Add(new KeyValuePair<GameObject, int>(Target.gameObject, Range));
+        // OnDisable gave the area back to the player, so the next Update sets the map's again.
+        _centerChunk = Vector2i.One;
 
     }
 

@@ -99,7 +99,9 @@ public class MaterialManager : MonoBehaviour
             if (Application.platform == RuntimePlatform.Android)
             {
                 var p = new WWW(filePath);
+                while (!p.isDone) { }
                 fileData = p.bytes;
+                p.Dispose();
             }
             else
             {

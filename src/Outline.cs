@@ -14,6 +14,7 @@ public class Outline : MonoBehaviour
 		_camera = GetComponent<Camera>();
 		// Draws the same layers as the target camera.
 		_camera.cullingMask = Target.cullingMask;
+		_camera.orthographicSize = scale * Target.orthographicSize;
 	}
 
 	void Update()

@@ -403,7 +403,7 @@ public class Player : Creature, ISavable
                 _world.ChunkManager.Index.TryGetValue(chunkPos, out rf))
             {
                 Chunk chunk = rf.Target as Chunk;
-                if (chunk.Data.Ready)
+                if (chunk != null && chunk.Data.Ready)
                 {
                     for (int i = Config.ChunkY - 1; i >= 0; i--)
                     {

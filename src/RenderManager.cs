@@ -334,9 +334,9 @@ public class RenderManager : Libs.YcBehaviour
 			try {
 				UpdateMesh(new Vector2i(pos.x, pos.z), data);
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
-				
+				Debuger.LogError(e);
 			}finally{
 				// The native data is released even when the update throws.
 				ReleaseMeshData(data);

@@ -66,9 +66,12 @@ public class AnimalTests
             Assert.InRange(hopper.transform.position.z, -5, -4);
 
             var fallen = Put(run, new Vector3i(-3, 5, -3));
-            fallen.transform.position = new Vector3(-2.5f, -20, -2.5f);
-            run.Type("wait 2");
-            Assert.Equal(5, fallen.transform.position.y, 2);
+            for (int i = 0; i < 2; i++)
+            {
+                fallen.transform.position = new Vector3(-2.5f, -20, -2.5f);
+                run.Type("wait 2");
+                Assert.Equal(5, fallen.transform.position.y, 2);
+            }
 
             player.transform.position = new Vector3(64.5f, 6, 0.5f);
             run.Type("wait 1");

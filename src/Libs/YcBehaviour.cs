@@ -102,9 +102,8 @@ namespace Libs
         {
             if (Root == null)
             {
-                // Only the first instance to wake sets Root; this needs a parent transform, or it
-                // throws.
-                Root = transform.parent.root;
+                // Only the first instance to wake sets Root, the top of its hierarchy.
+                Root = transform.root;
             }
             UnityUtils.InjectFields(this);
             UnityUtils.InjectProperties(this);

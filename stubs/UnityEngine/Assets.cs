@@ -29,6 +29,7 @@ namespace UnityEngine
             try { bytes = File.ReadAllBytes(path); }
             catch (Exception) { bytes = new byte[0]; }
         }
+        public void Dispose() { }
     }
 
     /// <summary>

@@ -32,6 +32,7 @@ namespace Voxel.Module.Building
                 {
                     string strPath = Path.Combine(Application.streamingAssetsPath, (name + ".xml"));
                     WWW data = new WWW(strPath);
+                    while (!data.isDone) { }
                     fs = new MemoryStream(data.bytes);
                 }
                 else
@@ -181,6 +182,7 @@ namespace Voxel.Module.Building
             {
                 string strPath = Path.Combine(Application.streamingAssetsPath, vox);
                 WWW data = new WWW(strPath);
+                while (!data.isDone) { }
                 bytes = data.bytes;
             }
             else
