@@ -93,21 +93,21 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 
 	public int GetCount(string building)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < _buildings.Count; i++)
 		{
 			BuildingInstance buildingInstance = _buildings[i];
 			if (buildingInstance.Name == building)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public BuildingInstance Find(Vector3i location)
 	{
-		BuildingInstance result = _buildings.Find((BuildingInstance state) => state.Bounds.Contains(location));
+		BuildingInstance result = _buildings.Find((BuildingInstance building) => building.Bounds.Contains(location));
 		return result;
 	}
 
@@ -117,7 +117,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 	/// </summary>
 	public bool Available(Bounds b)
 	{
-		if (b.max.y > (float)Config.ChunkY)
+		if (b.max.y > Config.ChunkY)
 		{
 			return false;
 		}
@@ -145,11 +145,11 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 	public BuildingInstance Add(Vector3i from, Vector3i to, int rotation, BuildingInfo buildingInfo, bool finish = false)
 	{
 		byte[,,] blocks = buildingInfo.Data.Blocks;
-		Vector3 vector = Quaternion.Euler(0f, rotation, 0f) * new Vector3(blocks.GetLength(0), blocks.GetLength(1), blocks.GetLength(2));
-		vector.x = Mathf.Abs(vector.x);
-		vector.y = Mathf.Abs(vector.y);
-		vector.z = Mathf.Abs(vector.z);
-		if (vector != to - from)
+		Vector3 rotatedSize = Quaternion.Euler(0f, rotation, 0f) * new Vector3(blocks.GetLength(0), blocks.GetLength(1), blocks.GetLength(2));
+		rotatedSize.x = Mathf.Abs(rotatedSize.x);
+		rotatedSize.y = Mathf.Abs(rotatedSize.y);
+		rotatedSize.z = Mathf.Abs(rotatedSize.z);
+		if (rotatedSize != to - from)
 		{
 			MyDebuger.Debuger.Log(Quaternion.Euler(0f, rotation, 0f) * new Vector3(blocks.GetLength(0), blocks.GetLength(1), blocks.GetLength(2)));
 			MyDebuger.Debuger.Log(to - from);
@@ -230,60 +230,59 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 		{
 			int x = ij.x;
 			int y = ij.y;
-			int y2 = buildingInstance.From.y;
+			int baseY = buildingInstance.From.y;
 			var chunk = _world.Chunk[x, 0, y];
-			Vector3i vector3i = Rotate(new Vector3i(x - from.x, 0, y - from.z), size, rotation);
-			byte b = blocks[vector3i.x, vector3i.y, vector3i.z];
+			Vector3i index = Rotate(new Vector3i(x - from.x, 0, y - from.z), size, rotation);
+			byte b = blocks[index.x, index.y, index.z];
 			// Wraps world x/z into chunk-local coordinates, negatives included. With ChunkX = 16,
 			// x = -3 gives (16 + -3) % 16 = 13.
-			Vector3i vector3i2 = new Vector3i((Config.ChunkX + x % Config.ChunkX) % Config.ChunkX, y2, (Config.ChunkZ + y % Config.ChunkZ) % Config.ChunkZ);
-			int num = chunk.GetBlock(vector3i2.x, vector3i2.y, vector3i2.z);
-			if (num == 0)
+			Vector3i localCell = new Vector3i((Config.ChunkX + x % Config.ChunkX) % Config.ChunkX, baseY, (Config.ChunkZ + y % Config.ChunkZ) % Config.ChunkZ);
+			int existing = chunk.GetBlock(localCell.x, localCell.y, localCell.z);
+			if (existing == 0)
 			{
-				_world.RemoveBlock(x, y2, y);
+				_world.RemoveBlock(x, baseY, y);
 			}
 			if (b != 0)
 			{
-				buildingInstance.BuildingCubes.Add(new Vector3i(x, y2, y));
+				buildingInstance.BuildingCubes.Add(new Vector3i(x, baseY, y));
 			}
-			chunk.SetBlock(vector3i2.x, vector3i2.y, vector3i2.z, b);
-			chunk.SetState(vector3i2.x, vector3i2.y, vector3i2.z, (b == 0) ? BlockState.Nothing : (BlockState.Discorver | BlockState.Schema | BlockState.Select));
+			chunk.SetBlock(localCell.x, localCell.y, localCell.z, b);
+			chunk.SetState(localCell.x, localCell.y, localCell.z, (b == 0) ? BlockState.Nothing : (BlockState.Discorver | BlockState.Schema | BlockState.Select));
 			// The bottom layer is written above, so this covers the layers from From.y + 1 up to
 			// To.y - 1.
 			for (int i = from.y + 1; i < to.y; i++)
 			{
-				vector3i = Rotate(new Vector3i(x - from.x, i - from.y, y - from.z), size, rotation);
-				b = blocks[vector3i.x, vector3i.y, vector3i.z];
-				chunk.SetBlock(vector3i2.x, i, vector3i2.z, b);
-				chunk.SetState(vector3i2.x, i, vector3i2.z, (b == 0) ? BlockState.Nothing : (BlockState.Discorver | BlockState.Schema | BlockState.Select));
+				index = Rotate(new Vector3i(x - from.x, i - from.y, y - from.z), size, rotation);
+				b = blocks[index.x, index.y, index.z];
+				chunk.SetBlock(localCell.x, i, localCell.z, b);
+				chunk.SetState(localCell.x, i, localCell.z, (b == 0) ? BlockState.Nothing : (BlockState.Discorver | BlockState.Schema | BlockState.Select));
 			}
 		});
-		BuildingInstance buildingInstance2 = buildingInstance;
 		// Fills empty cells under the footprint, from y = 1 up to From.y - 1. Each uses the
 		// column's block at y = 1, or id 3 if that is empty.
-		for (int i = buildingInstance2.From.x; i < buildingInstance2.To.x; i++)
+		for (int i = buildingInstance.From.x; i < buildingInstance.To.x; i++)
 		{
-			for (int j = buildingInstance2.From.z; j < buildingInstance2.To.z; j++)
+			for (int j = buildingInstance.From.z; j < buildingInstance.To.z; j++)
 			{
 				var chunk = _world.Chunk[i, 0, j];
-				Vector3i vector3i3 = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
-				byte b2 = chunk.GetBlock(vector3i3.x, 1, vector3i3.z);
-				b2 = ((b2 != 0) ? b2 : (byte)3);
-				for (int k = 1; k < buildingInstance2.From.y; k++)
+				Vector3i localColumn = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
+				byte fillBlock = chunk.GetBlock(localColumn.x, 1, localColumn.z);
+				fillBlock = ((fillBlock != 0) ? fillBlock : (byte)BlockInfo.TUDI);
+				for (int k = 1; k < buildingInstance.From.y; k++)
 				{
-					if (chunk.GetBlock(vector3i3.x, k, vector3i3.z) == 0)
+					if (chunk.GetBlock(localColumn.x, k, localColumn.z) == 0)
 					{
-						chunk.SetBlock(vector3i3.x, k, vector3i3.z, b2);
-						chunk.SetState(vector3i3.x, k, vector3i3.z, BlockDef.List[b2].State);
+						chunk.SetBlock(localColumn.x, k, localColumn.z, fillBlock);
+						chunk.SetState(localColumn.x, k, localColumn.z, BlockDef.List[fillBlock].State);
 					}
 				}
 			}
 		}
-		buildingInstance2.RestBlocks = 0;
-		buildingInstance2.BuildingCubes.Clear();
-		if (buildingInstance2.Finish && this.OnFinish != null)
+		buildingInstance.RestBlocks = 0;
+		buildingInstance.BuildingCubes.Clear();
+		if (buildingInstance.Finish && this.OnFinish != null)
 		{
-			this.OnFinish(buildingInstance2);
+			this.OnFinish(buildingInstance);
 		}
 	}
 
@@ -301,55 +300,54 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 		{
 			int x = ij.x;
 			int y = ij.y;
-			int y2 = buildingInstance.From.y;
+			int baseY = buildingInstance.From.y;
 			var chunk = _world.Chunk[x, 0, y];
-			Vector3i vector3i = Rotate(new Vector3i(x - from.x, 0, y - from.z), size, rotation);
+			Vector3i index = Rotate(new Vector3i(x - from.x, 0, y - from.z), size, rotation);
 			byte b;
 			try
 			{
-				b = blocks[vector3i.x, vector3i.y, vector3i.z];
+				b = blocks[index.x, index.y, index.z];
 			}
 			catch (Exception ex)
 			{
-				MyDebuger.Debuger.Log(vector3i);
+				MyDebuger.Debuger.Log(index);
 				MyDebuger.Debuger.Log(new Vector3(blocks.GetLength(0), blocks.GetLength(1), blocks.GetLength(2)));
 				throw ex;
 			}
-			Vector3i vector3i2 = new Vector3i((Config.ChunkX + x % Config.ChunkX) % Config.ChunkX, y2, (Config.ChunkZ + y % Config.ChunkZ) % Config.ChunkZ);
-			int num = chunk.GetBlock(vector3i2.x, vector3i2.y, vector3i2.z);
-			if (num == 0)
+			Vector3i localCell = new Vector3i((Config.ChunkX + x % Config.ChunkX) % Config.ChunkX, baseY, (Config.ChunkZ + y % Config.ChunkZ) % Config.ChunkZ);
+			int existing = chunk.GetBlock(localCell.x, localCell.y, localCell.z);
+			if (existing == 0)
 			{
-				_world.RemoveBlock(x, y2, y);
+				_world.RemoveBlock(x, baseY, y);
 			}
 			if (b != 0)
 			{
-				buildingInstance.BuildingCubes.Add(new Vector3i(x, y2, y));
+				buildingInstance.BuildingCubes.Add(new Vector3i(x, baseY, y));
 			}
-			chunk.SetBlock(vector3i2.x, vector3i2.y, vector3i2.z, b);
-			chunk.SetState(vector3i2.x, vector3i2.y, vector3i2.z, (b == 0) ? BlockState.Nothing : (BlockState.Discorver | BlockState.Air | BlockState.Schema));
+			chunk.SetBlock(localCell.x, localCell.y, localCell.z, b);
+			chunk.SetState(localCell.x, localCell.y, localCell.z, (b == 0) ? BlockState.Nothing : (BlockState.Discorver | BlockState.Air | BlockState.Schema));
 			for (int i = from.y + 1; i < to.y; i++)
 			{
-				vector3i = Rotate(new Vector3i(x - from.x, i - from.y, y - from.z), size, rotation);
-				b = blocks[vector3i.x, vector3i.y, vector3i.z];
-				chunk.SetBlock(vector3i2.x, i, vector3i2.z, b);
-				chunk.SetState(vector3i2.x, i, vector3i2.z, (b == 0) ? BlockState.Nothing : (BlockState.Air | BlockState.Shadow | BlockState.Schema));
+				index = Rotate(new Vector3i(x - from.x, i - from.y, y - from.z), size, rotation);
+				b = blocks[index.x, index.y, index.z];
+				chunk.SetBlock(localCell.x, i, localCell.z, b);
+				chunk.SetState(localCell.x, i, localCell.z, (b == 0) ? BlockState.Nothing : (BlockState.Air | BlockState.Shadow | BlockState.Schema));
 			}
 		});
-		BuildingInstance buildingInstance2 = buildingInstance;
-		for (int i = buildingInstance2.From.x; i < buildingInstance2.To.x; i++)
+		for (int i = buildingInstance.From.x; i < buildingInstance.To.x; i++)
 		{
-			for (int j = buildingInstance2.From.z; j < buildingInstance2.To.z; j++)
+			for (int j = buildingInstance.From.z; j < buildingInstance.To.z; j++)
 			{
 				var chunk = _world.Chunk[i, 0, j];
-				Vector3i vector3i3 = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
-				byte b2 = chunk.GetBlock(vector3i3.x, 1, vector3i3.z);
-				b2 = ((b2 != 0) ? b2 : (byte)3);
-				for (int k = 1; k < buildingInstance2.From.y; k++)
+				Vector3i localColumn = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 1, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
+				byte fillBlock = chunk.GetBlock(localColumn.x, 1, localColumn.z);
+				fillBlock = ((fillBlock != 0) ? fillBlock : (byte)BlockInfo.TUDI);
+				for (int k = 1; k < buildingInstance.From.y; k++)
 				{
-					if (chunk.GetBlock(vector3i3.x, k, vector3i3.z) == 0)
+					if (chunk.GetBlock(localColumn.x, k, localColumn.z) == 0)
 					{
-						chunk.SetBlock(vector3i3.x, k, vector3i3.z, b2);
-						chunk.SetState(vector3i3.x, k, vector3i3.z, BlockDef.List[b2].State);
+						chunk.SetBlock(localColumn.x, k, localColumn.z, fillBlock);
+						chunk.SetState(localColumn.x, k, localColumn.z, BlockDef.List[fillBlock].State);
 					}
 				}
 			}
@@ -372,9 +370,9 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 				_world.State[pos] = (BlockState.Discorver | BlockState.Air | BlockState.Schema);
 			}
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			MyDebuger.Debuger.LogWarning(message);
+			MyDebuger.Debuger.LogWarning(e);
 		}
 		return true;
 	}
@@ -393,13 +391,13 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 		{
 			return 0;
 		}
-		int num = _world.Block[position];
+		int block = _world.Block[position];
 		BlockItem item = new BlockItem
 		{
 			Info = new Item.ItemInfo
 			{
 				Type = "Block",
-				MetaInfo = num
+				MetaInfo = block
 			}
 		};
 		// The target block is put in hand so the player's normal use path places it.
@@ -419,7 +417,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 		{
 			this.OnFinish(building);
 		}
-		return num;
+		return block;
 	}
 
 	/// <summary>
@@ -438,13 +436,13 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 			for (int j = building.From.z; j < building.To.z; j++)
 			{
 				var chunk = _world.Chunk[i, 0, j];
-				Vector3i vector3i = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 0, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
+				Vector3i localColumn = new Vector3i((Config.ChunkX + i % Config.ChunkX) % Config.ChunkX, 0, (Config.ChunkZ + j % Config.ChunkZ) % Config.ChunkZ);
 				for (int k = building.From.y; k < building.To.y; k++)
 				{
-					BlockState state = chunk.GetState(vector3i.x, k, vector3i.z);
+					BlockState state = chunk.GetState(localColumn.x, k, localColumn.z);
 					if (GameUtils.HasFlag(state, BlockState.Discorver | BlockState.Air | BlockState.Schema) || GameUtils.HasFlag(state, BlockState.Air | BlockState.Shadow | BlockState.Schema))
 					{
-						chunk.SetState(vector3i.x, k, vector3i.z, BlockState.Discorver | BlockState.Schema | BlockState.Select);
+						chunk.SetState(localColumn.x, k, localColumn.z, BlockState.Discorver | BlockState.Schema | BlockState.Select);
 						building.RestBlocks--;
 					}
 				}
@@ -464,19 +462,19 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 	public BuildingInstance FindNearBuilding(Vector3 location, float max = 9999f)
 	{
 		BuildingInstance result = null;
-		float num = max;
+		float nearest = max;
 		for (int i = 0; i < _buildings.Count; i++)
 		{
 			BuildingInstance buildingInstance = _buildings[i];
 			// Finished buildings get MaxValue, so they are never returned. max is compared against
 			// squared distance, so 9999 is about 100 units.
-			float num2 = (!buildingInstance.Finish) ? buildingInstance.Bounds.SqrDistance(location) : float.MaxValue;
+			float distance = (!buildingInstance.Finish) ? buildingInstance.Bounds.SqrDistance(location) : float.MaxValue;
 			// Strict comparison keeps the earlier building on ties. The result is null when
 			// nothing is closer than max.
-			if (num > num2)
+			if (nearest > distance)
 			{
 				result = buildingInstance;
-				num = num2;
+				nearest = distance;
 			}
 		}
 		return result;
@@ -497,16 +495,16 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 			Repertory.Buildings[i].Init();
 		}
 		Load();
-		this.OnStart += delegate (BuildingInstance state)
+		this.OnStart += delegate (BuildingInstance building)
 		{
-			MyDebuger.Debuger.Log("Building Start:" + state.Name);
+			MyDebuger.Debuger.Log("Building Start:" + building.Name);
 			_player.Save();
 			Save();
 		};
-		this.OnFinish += delegate (BuildingInstance state)
+		this.OnFinish += delegate (BuildingInstance building)
 		{
 			// A name missing from the repertory still pays a fallback of 10 gold and 5 experience.
-			BuildingInfo buildingInfo = Repertory[state.Name];
+			BuildingInfo buildingInfo = Repertory[building.Name];
 			if (buildingInfo == null)
 			{
 				_player.Backpack.Gold += 10;
@@ -529,13 +527,13 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 			return true;
 		});
 		Hint.SetActiveRecursively(false);
-		this.OnStart += delegate (BuildingInstance state)
+		this.OnStart += delegate (BuildingInstance building)
 		{
-			Platform.LogEventWithParam("StartBuilding", "name", state.Name);
+			Platform.LogEventWithParam("StartBuilding", "name", building.Name);
 		};
-		this.OnFinish += delegate (BuildingInstance state)
+		this.OnFinish += delegate (BuildingInstance building)
 		{
-			Platform.LogEventWithParam("FinishBuilding", "name", state.Name);
+			Platform.LogEventWithParam("FinishBuilding", "name", building.Name);
 		};
 	}
 
@@ -562,20 +560,20 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 	private void UpdateNearBuilding()
 	{
 		NearBuilding = FindNearBuilding(_player.Position);
-		bool flag = false;
+		bool showHint = false;
 		if (_nearBuilding != null && _nearBuilding.BuildingCubes.Count != 0)
 		{
-			flag = true;
+			showHint = true;
 			// The hint marks the first queued cell and is hidden when nothing is queued.
-			Vector3 vector = _nearBuilding.BuildingCubes[0];
-			if (Hint.transform.position != vector)
+			Vector3 cell = _nearBuilding.BuildingCubes[0];
+			if (Hint.transform.position != cell)
 			{
-				Hint.transform.position = vector.ToBlockCenter();
+				Hint.transform.position = cell.ToBlockCenter();
 			}
 		}
-		if (Hint.active != flag)
+		if (Hint.active != showHint)
 		{
-			Hint.SetActiveRecursively(flag);
+			Hint.SetActiveRecursively(showHint);
 		}
 	}
 
@@ -603,7 +601,7 @@ public class BuildingManager : YcBehaviour, IEnumerable, IEnumerable<BuildingIns
 
 	public IEnumerator<BuildingInstance> GetEnumerator()
 	{
-		return (IEnumerator<BuildingInstance>)_buildings.GetEnumerator();
+		return _buildings.GetEnumerator();
 	}
 
 	public bool CheckCost(BuildingInfo buildingInfo)
