@@ -206,105 +206,105 @@ public class RenderManager : Libs.YcBehaviour
 				return;
 			}
 
-			RawMeshData md;
+			RawMeshData opaqueData;
 
-			Vector3 min = new Vector3();
-			Vector3 max = new Vector3();
+			Vector3 opaqueMin = new Vector3();
+			Vector3 opaqueMax = new Vector3();
 
-			bool isNew = false;
+			bool opaqueOwned = false;
 
-			int vertex = Dll.Instance.GetVertexCount(data, 0);
-			Dll.Instance.GetMeshBounds(data, 0, ref min, ref max);
+			int opaqueVertices = Dll.Instance.GetVertexCount(data, 0);
+			Dll.Instance.GetMeshBounds(data, 0, ref opaqueMin, ref opaqueMax);
 
 			// At 10000 or more vertices the count is past the pool, so a buffer is made for it and
 			// disposed after use.
-			if (!_alloc || vertex >= 10000) {
-				md = new RawMeshData(vertex);
-				isNew = true;
+			if (!_alloc || opaqueVertices >= 10000) {
+				opaqueData = new RawMeshData(opaqueVertices);
+				opaqueOwned = true;
 			}else {
 				// Picks a pooled buffer at least as large as the count. For example 250 vertices
 				// gives 250*100/10000 = 2, which is the 300-vertex buffer.
-				md = _meshes[vertex * 100 / 10000];
+				opaqueData = _meshes[opaqueVertices * 100 / 10000];
 			}
 
 			
-			int elementCount0 = Dll.Instance.PeekMesh(data, 0, md.Ptr);
+			int opaqueElements = Dll.Instance.PeekMesh(data, 0, opaqueData.Ptr);
 
-			md.vertexCount = vertex;
-			md.elementCount = elementCount0;
+			opaqueData.vertexCount = opaqueVertices;
+			opaqueData.elementCount = opaqueElements;
 			Mesh opaqueMesh = chunk.Opaque.mesh;
 			// The opaque mesh is always rebuilt, even when it is empty, while the other two
 			// submeshes are cleared when empty.
-			md.ToMesh(opaqueMesh);
+			opaqueData.ToMesh(opaqueMesh);
 
-			if (isNew) md.Dispose();
-			opaqueMesh.bounds = new Bounds{min = min, max = max};
+			if (opaqueOwned) opaqueData.Dispose();
+			opaqueMesh.bounds = new Bounds{min = opaqueMin, max = opaqueMax};
 			
-			RawMeshData rmd;
+			RawMeshData alphaData;
 
-			Vector3 mind = new Vector3();
-			Vector3 maxd = new Vector3();
+			Vector3 alphaMin = new Vector3();
+			Vector3 alphaMax = new Vector3();
 
-			bool newer = false;
+			bool alphaOwned = false;
 
-			int verTex = Dll.Instance.GetVertexCount(data, 1);
-			Dll.Instance.GetMeshBounds(data, 1, ref mind, ref maxd);
+			int alphaVertices = Dll.Instance.GetVertexCount(data, 1);
+			Dll.Instance.GetMeshBounds(data, 1, ref alphaMin, ref alphaMax);
 
-			if (!_alloc || verTex >= 10000) {
-				rmd = new RawMeshData(verTex);
-				newer = true;
+			if (!_alloc || alphaVertices >= 10000) {
+				alphaData = new RawMeshData(alphaVertices);
+				alphaOwned = true;
 			}else {
-				rmd = _meshes[verTex * 100 / 10000];
+				alphaData = _meshes[alphaVertices * 100 / 10000];
 			}
 
 			
 
-			int elementCount = Dll.Instance.PeekMesh(data, 1, rmd.Ptr);
+			int alphaElements = Dll.Instance.PeekMesh(data, 1, alphaData.Ptr);
 
-			rmd.vertexCount = verTex;
-			rmd.elementCount = elementCount;
-			if (rmd.vertexCount != 0) {
+			alphaData.vertexCount = alphaVertices;
+			alphaData.elementCount = alphaElements;
+			if (alphaData.vertexCount != 0) {
 				Mesh mesh = chunk.AlphaTest.mesh;
-				rmd.ToMesh(mesh);
-				mesh.bounds = new Bounds{min = mind, max = maxd};
+				alphaData.ToMesh(mesh);
+				mesh.bounds = new Bounds{min = alphaMin, max = alphaMax};
 			}else {
 				chunk.AlphaTest.mesh.Clear();
 			}
 
-			if (newer) rmd.Dispose();
+			if (alphaOwned) alphaData.Dispose();
 			
-			RawMeshData tmd;
+			RawMeshData transparentData;
 
-			Vector3 mint = new Vector3();
-			Vector3 maxt = new Vector3();
+			Vector3 transparentMin = new Vector3();
+			Vector3 transparentMax = new Vector3();
 
-			bool newet = false;
+			bool transparentOwned = false;
 
-			int verTet = Dll.Instance.GetVertexCount(data, 2);
-			Dll.Instance.GetMeshBounds(data, 2, ref mint, ref maxt);
+			int transparentVertices = Dll.Instance.GetVertexCount(data, 2);
+			Dll.Instance.GetMeshBounds(data, 2, ref transparentMin, ref transparentMax);
 
-			if (!_alloc || verTet >= 10000) {
-				tmd = new RawMeshData(verTet);
-				newet = true;
+			if (!_alloc || transparentVertices >= 10000) {
+				transparentData = new RawMeshData(transparentVertices);
+				transparentOwned = true;
 			}
 			else {
-				tmd = _meshes[verTet * 100 / 10000];
+				transparentData = _meshes[transparentVertices * 100 / 10000];
 			}
 
 			
-			int elementCountt = Dll.Instance.PeekMesh(data, 2, tmd.Ptr);
+			int transparentElements = Dll.Instance.PeekMesh(data, 2, transparentData.Ptr);
 
-			tmd.vertexCount = verTet;
-			tmd.elementCount = elementCountt;
-			if (tmd.vertexCount != 0) {
+			transparentData.vertexCount = transparentVertices;
+			transparentData.elementCount = transparentElements;
+			if (transparentData.vertexCount != 0) {
 				Mesh mesh = chunk.Transparent.mesh;
-				tmd.ToMesh(mesh);
-				mesh.bounds = new Bounds{min = mint, max = maxt};
+				transparentData.ToMesh(mesh);
+				mesh.bounds = new Bounds{min = transparentMin, max = transparentMax};
 			}else {
 				chunk.Transparent.mesh.Clear();
 			}
 
-			if (newet) tmd.Dispose();
+			if (transparentOwned) transparentData.Dispose();
 
 		}
 	}
