@@ -50,9 +50,9 @@ public class InputControllor : YcBehaviour,ITouchControllor {
             {
                 // A release counts as a click only if held longer than MinClickTime and the touch
                 // moved less than ClickDistThreshold pixels in total.
-                if (Time.realtimeSinceStartup - this.PressedTime > (double)this.MinClickTime)
+                if (Time.realtimeSinceStartup - this.PressedTime > this.MinClickTime)
                 {
-                    if ((CurrentTouch.totalDelta).magnitude < (double)this.ClickDistThreshold)
+                    if ((CurrentTouch.totalDelta).magnitude < this.ClickDistThreshold)
                         this.Click();
                 }
             }
@@ -101,9 +101,9 @@ public class InputControllor : YcBehaviour,ITouchControllor {
 		StartCoroutine(Raycast());
 	}
 
-	void InputControllor_OnBlockRayHit(List<Vector3i> obj)
+	void InputControllor_OnBlockRayHit(List<Vector3i> hits)
 	{
-		if (obj.Count > 0)
+		if (hits.Count > 0)
 		{
 			if (!cube.active)
 			{
@@ -112,7 +112,7 @@ public class InputControllor : YcBehaviour,ITouchControllor {
             // While the selector position is fixed, the cube is shown but not moved.
             if ((!CubeSelector.FixedPosition))
             {
-                cube.GetComponent<CubeSelector>().Position = obj[0];
+                cube.GetComponent<CubeSelector>().Position = hits[0];
             }
 		}
 		else
@@ -121,11 +121,11 @@ public class InputControllor : YcBehaviour,ITouchControllor {
 		}
 	}
 
-	void BuildBuildingBlock(List<Vector3i> obj)
+	void BuildBuildingBlock(List<Vector3i> hits)
 	{
-		for (int i = 0; i < obj.Count; i++)
+		for (int i = 0; i < hits.Count; i++)
 		{
-			Vector3i pos = obj[i];
+			Vector3i pos = hits[i];
 			BlockState blockStatus = _world.State[pos];
 			if (blockStatus.HasFlag(BlockState.Filled) && !blockStatus.HasFlag(BlockState.BuildingBlock))
 			{
@@ -172,19 +172,19 @@ public class InputControllor : YcBehaviour,ITouchControllor {
 		for (int i = 0; i < raycastHits.Length; i++)
 		{
 			RaycastHit hit = raycastHits[i];
-			GameObject obj = hit.transform.gameObject;
-			CubeSelector selector = obj.GetComponent<CubeSelector>();
+			GameObject hitObject = hit.transform.gameObject;
+			CubeSelector selector = hitObject.GetComponent<CubeSelector>();
 			if (selector)
             {
 				selector.Direct = (Vector3i)hit.normal;
 			}
-			InteractAble ableItem = obj.GetComponent<InteractAble>();
+			InteractAble ableItem = hitObject.GetComponent<InteractAble>();
 			if (ableItem != null)
 			{
 				// Returning false from ClickAction stops the click reaching objects farther along
 				// the ray; i is the hit's rank by distance.
-				bool rt = ableItem.ClickAction(Player.gameObject, i);
-				if (!rt)
+				bool goOn = ableItem.ClickAction(Player.gameObject, i);
+				if (!goOn)
 					break;
 			}
 		}
