@@ -252,8 +252,7 @@ public class PlayerController : YcBehaviour
 			if (m_Jump)
 			{
 		        m_RigidBody.drag = 0f;
-			    var v = movementSettings.JumpSpeed;
-		        m_RigidBody.velocity = new Vector3(m_RigidBody.velocity.x, v, m_RigidBody.velocity.z);
+		        m_RigidBody.velocity = new Vector3(m_RigidBody.velocity.x, movementSettings.JumpSpeed, m_RigidBody.velocity.z);
 			    m_Jumping = true;
                 m_RigidBody.constraints = RigidbodyConstraints.FreezeRotation;
 			}
@@ -348,24 +347,22 @@ public class PlayerController : YcBehaviour
         // Rays start 0.5, 1.5 and 2.5 above the feet. Auto jump happens only when the lowest ray
         // hits a block within 0.85 and the two above are clear, the top one checked to 1.85.
         center.y = bounds.min.y + 0.5f;
-        Ray ray1 = new Ray(center - new Vector3(0, 0, 0), direct);
-        Ray ray2 = new Ray(center + new Vector3(0, 1, 0), direct);
-        Ray ray3 = new Ray(center + new Vector3(0, 2, 0), direct);
+        Ray lowRay = new Ray(center - new Vector3(0, 0, 0), direct);
+        Ray midRay = new Ray(center + new Vector3(0, 1, 0), direct);
+        Ray topRay = new Ray(center + new Vector3(0, 2, 0), direct);
         
-        Debug.DrawRay(ray1.origin, ray1.direction);
-        Debug.DrawRay(ray2.origin, ray2.direction);
-        Debug.DrawRay(ray3.origin, ray3.direction);
+        Debug.DrawRay(lowRay.origin, lowRay.direction);
+        Debug.DrawRay(midRay.origin, midRay.direction);
+        Debug.DrawRay(topRay.origin, topRay.direction);
         
-        var result = BlockRay.Raycast(ray1, out target, h, true);
+        var lowHit = BlockRay.Raycast(lowRay, out target, h, true);
         
         Vector3i tmp;
-        bool result2 = BlockRay.Raycast(ray2, out tmp, h, true);
+        bool midHit = BlockRay.Raycast(midRay, out tmp, h, true);
         
-        bool result3 = BlockRay.Raycast(ray3, out tmp, h + 1, true);
+        bool topHit = BlockRay.Raycast(topRay, out tmp, h + 1, true);
         
-        var b = (result && !result2 & !result3);
-        
-        return b;
+        return (lowHit && !midHit & !topHit);
     }
 
 		
@@ -521,14 +518,14 @@ public class PlayerController : YcBehaviour
 		Vector2 input;
 		input = Joystick.Axis;
 
-	    Vector2 input2;
-        input2 = new Vector2{x =  Input.GetAxis("Horizontal"), y = Input.GetAxis("Vertical")};
+	    Vector2 keyInput;
+        keyInput = new Vector2{x =  Input.GetAxis("Horizontal"), y = Input.GetAxis("Vertical")};
         
         // Keyboard axes override the joystick whenever nonzero. This call also updates the target
         // speed for the step.
-        if(input2 != Vector2.zero)
+        if(keyInput != Vector2.zero)
         {
-            input = input2;
+            input = keyInput;
         }
 
 		movementSettings.UpdateDesiredTargetSpeed(input, State == MoveState.Run);
