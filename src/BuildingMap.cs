@@ -35,7 +35,7 @@ public class BuildingMap : YcPanel
 
 
         // The preview starts at the player with rotation 0 each time the map is shown.
-        buildingPos = (Vector3) player.Position;
+        buildingPos = player.Position;
         displayer.Blocks = building.Data.Blocks;
         displayer.Rotation = 0;
         displayer.UpdateBuilding();
@@ -93,18 +93,18 @@ public class BuildingMap : YcPanel
             var dist = Vector3.ClampMagnitude(newPos - playerPos, Mathf.Clamp(player.Area - param, 2.5f, player.Area)*25);
             // Reach is Clamp(Area - param, 2.5, Area) * 25 around the player. For example, Area 4
             // and param 1 give 75; Area 4 and param 3 clamp to 2.5, giving 62.5.
-            var newPos2 = playerPos +
+            var clampedPos = playerPos +
                           Vector3.ClampMagnitude(newPos - playerPos,
                               Mathf.Clamp(player.Area - param, 2.5f, player.Area)*25);
 
             // A point outside the box collider snaps to the nearest point on its bounds.
-            if (Bounds.bounds.Contains(newPos2))
+            if (Bounds.bounds.Contains(clampedPos))
             {
-                buildingPos = newPos2;
+                buildingPos = clampedPos;
             }
             else
             {
-                buildingPos = Bounds.ClosestPointOnBounds(newPos2);
+                buildingPos = Bounds.ClosestPointOnBounds(clampedPos);
             }
         }
         else

@@ -76,7 +76,7 @@ public class GenModel : YcBehaviour
                     {
                         // Remaps block ids in the loaded volume, e.g. 229 becomes 5 and 59 becomes
                         // 2, before the model is registered.
-                        var replace = Array.Find(config.ReplaceList, replace1 => replace1.id == config.Model[x, y, z]);
+                        var replace = Array.Find(config.ReplaceList, entry => entry.id == config.Model[x, y, z]);
                         if (replace != null)
                         {
                             config.Model[x, y, z] = (byte) replace.value;

@@ -56,8 +56,8 @@ public class MapBuildingDisplayer : YcBehaviour
         // negative axes, and rounding drops the turn's float error (4.999999 for 5).
         Vector3 cube = Quaternion.Euler(0, Rotation, 0) * size;
         cube = new Vector3(Mathf.Round(Mathf.Abs(cube.x)), Mathf.Round(Mathf.Abs(cube.y)), Mathf.Round(Mathf.Abs(cube.z)));
-        Vector3i soff = GameUtils.ObjectToWorld(Position);
-        var chunk = _world.World.GetChunk(soff.x, soff.y, soff.z);
+        Vector3i cell = GameUtils.ObjectToWorld(Position);
+        var chunk = _world.World.GetChunk(cell.x, cell.y, cell.z);
 
         // Placement waits for an unloaded chunk; Position and Bounds stay as before.
         if (!chunk.Ready)
@@ -67,8 +67,8 @@ public class MapBuildingDisplayer : YcBehaviour
 
         // Samples the column under the middle of the unrotated footprint, in chunk-local
         // coordinates.
-        int lx = soff.x - chunk.Position.x + size.x / 2;
-        int lz = soff.z - chunk.Position.y + size.z / 2;
+        int lx = cell.x - chunk.Position.x + size.x / 2;
+        int lz = cell.z - chunk.Position.y + size.z / 2;
         int y = Config.ChunkY - 1;
 
         // Scans down from the top; y ends at -1 if the whole column is empty.
@@ -84,17 +84,17 @@ public class MapBuildingDisplayer : YcBehaviour
         // empty.
         y++;
 
-        soff.y = y;
+        cell.y = y;
         Position.y = y;
         Vector3 centerBack = Position + new Vector3(size.x / 2f, 0, size.z / 2f);
         // Corners are taken around the unrotated center so the turned footprint keeps the same
         // middle.
-        Vector3i bro = GameUtils.ObjectToWorld(centerBack - new Vector3(cube.x / 2, 0, cube.z / 2));
+        Vector3i minCorner = GameUtils.ObjectToWorld(centerBack - new Vector3(cube.x / 2, 0, cube.z / 2));
 
         Bounds = new Bounds
         {
-            min = bro,
-                   max = bro + cube
+            min = minCorner,
+                   max = minCorner + cube
         };
         CanBuild = _buildingManager.Available(Bounds);
 

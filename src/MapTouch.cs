@@ -152,8 +152,8 @@ public class MapTouch : YcBehaviour
 
         if (zoomable)
         {
-            float temp = Vector2.Distance(touches[0].pos, touches[1].pos);
-            float Amount = temp - lastDis;
+            float distance = Vector2.Distance(touches[0].pos, touches[1].pos);
+            float Amount = distance - lastDis;
             // Spreading the fingers shrinks Distance, which zooms in: a gap growing from 200 to
             // 240 at speed 0.5 lowers Distance by 20, kept within MinDist and MaxDist.
             Camera.Distance = Mathf.Clamp(Camera.Distance - Amount * orthoZoomSpeed, MinDist, MaxDist);

@@ -17,16 +17,16 @@ public class SingletonScript<TInstance> : MonoBehaviour where TInstance : Single
 					if (typeof(TInstance).Name.Equals("EffectManager")) {
 						go = new GameObject ("_" + typeof(TInstance).Name);
 					} else {
-						return (TInstance)(object)null;
+						return null;
 					}
 				}
                 
-				TInstance component = go.GetComponent<TInstance> ();
-				if (component == null) {
-					component = go.AddComponent<TInstance> ();
+				TInstance instance = go.GetComponent<TInstance> ();
+				if (instance == null) {
+					instance = go.AddComponent<TInstance> ();
 				}
-				SingletonScript<TInstance>.sInstance = component;
-				return component;
+				SingletonScript<TInstance>.sInstance = instance;
+				return instance;
 			}
 			return SingletonScript<TInstance>.sInstance;
 		}

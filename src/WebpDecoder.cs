@@ -53,9 +53,9 @@ public class WebpDecoder : MonoBehaviour {
         var output = new UnityEngine.Color[w * h];
         // Pinned so the garbage collector cannot move the array while native code writes into it.
         // Freed right after the call.
-        var output2 = GCHandle.Alloc(output, GCHandleType.Pinned);
-        WebpDecoder.NativeMethod.GetImage(data, data.Length, output2.AddrOfPinnedObject());
-        output2.Free();
+        var pinned = GCHandle.Alloc(output, GCHandleType.Pinned);
+        WebpDecoder.NativeMethod.GetImage(data, data.Length, pinned.AddrOfPinnedObject());
+        pinned.Free();
         var t = new UnityEngine.Texture2D(w, h, TextureFormat.ARGB32, mipmap);
         t.SetPixels(output);
         // When not writeable, the CPU-side pixel copy is released after upload.

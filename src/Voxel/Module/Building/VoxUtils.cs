@@ -143,26 +143,26 @@ namespace Voxel.Module.Building
         public static byte[,,] LoadFastVolume(byte[] bytes)
         {
             byte[,,] ret;
-            int count = 0;
-            byte x = bytes[count++];
-            byte y = bytes[count++];
-            byte z = bytes[count++];
-            byte c = bytes[count++];
+            int offset = 0;
+            byte x = bytes[offset++];
+            byte y = bytes[offset++];
+            byte z = bytes[offset++];
+            byte groupCount = bytes[offset++];
             ret = new byte[x,y,z];
             // Cells not listed stay zero; a triple out of range or a short array throws.
-            for (int i = 0; i < c; i++)
+            for (int i = 0; i < groupCount; i++)
             {
-                byte b = bytes[count++];
+                byte b = bytes[offset++];
                 byte[] tbytes =new byte[]
                 {
-                    bytes[count++],bytes[count++],bytes[count++],bytes[count++]
+                    bytes[offset++],bytes[offset++],bytes[offset++],bytes[offset++]
                 };
-                int l = BitConverter.ToInt32(tbytes,0);
-                for (int j = 0; j < l; j++)
+                int cellCount = BitConverter.ToInt32(tbytes,0);
+                for (int j = 0; j < cellCount; j++)
                 {
-                    byte xx = bytes[count++];
-                    byte yy = bytes[count++];
-                    byte zz = bytes[count++];
+                    byte xx = bytes[offset++];
+                    byte yy = bytes[offset++];
+                    byte zz = bytes[offset++];
                     ret[xx,yy,zz] = b;
                 }
             }
