@@ -467,18 +467,18 @@ public class AiPerson : Creature
         _jumpChecker.transform.localPosition = Vector3.zero;
     }
 
-    void StickStay(Collider obj) {
-        if (obj.gameObject.layer == LayerMask.NameToLayer("Ground"))
+    void StickStay(Collider other) {
+        if (other.gameObject.layer == LayerMask.NameToLayer("Ground"))
         {
             // Lifts one block per callback until the body leaves Ground.
             transform.position = transform.position + Vector3.up;
         }
     }
-    void FrontStay(Collider obj) {
-        FrontDetect.Add(obj);
+    void FrontStay(Collider other) {
+        FrontDetect.Add(other);
     }
-    void JumpStay(Collider obj) {
-        JumpDetect.Add(obj);
+    void JumpStay(Collider other) {
+        JumpDetect.Add(other);
     }
     void BuildTree()
     {
@@ -500,9 +500,9 @@ public class AiPerson : Creature
         // creature is deactivated.
         if (current == null || current.Data.Position != CurrentChunk) {
             try {
-                Chunk temp = this._world.ChunkManager.Index[this.CurrentChunk].Target as Chunk;
-                if (temp != current) {
-                    current = temp;
+                Chunk chunk = this._world.ChunkManager.Index[this.CurrentChunk].Target as Chunk;
+                if (chunk != current) {
+                    current = chunk;
                 }
             }
             catch {

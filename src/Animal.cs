@@ -479,22 +479,22 @@ public class Animal : Creature
         _jumpChecker.transform.localPosition = Vector3.zero;
     }
 
-    void StickStay(Collider obj)
+    void StickStay(Collider other)
     {
-        if (obj.gameObject.layer == LayerMask.NameToLayer("Ground"))
+        if (other.gameObject.layer == LayerMask.NameToLayer("Ground"))
         {
             transform.position = transform.position + Vector3.up;
         }
     }
 
-    void FrontStay(Collider obj)
+    void FrontStay(Collider other)
     {
-        FrontDetect.Add(obj);
+        FrontDetect.Add(other);
     }
 
-    void JumpStay(Collider obj)
+    void JumpStay(Collider other)
     {
-        JumpDetect.Add(obj);
+        JumpDetect.Add(other);
     }
 
     void BuildTree()

@@ -37,15 +37,15 @@ public class CloudManager : Libs.YcBehaviour {
 		Vector2i pos = chunk.Position;
 
 		if (!clouds.ContainsKey(pos)) {
-			GameObject obj = Instantiate(CloudPrefab, new Vector3(pos.x, Height, pos.y), Quaternion.identity) as GameObject;
-			obj.GetComponent<Cloud>().Manager = this;
+			GameObject cloud = Instantiate(CloudPrefab, new Vector3(pos.x, Height, pos.y), Quaternion.identity) as GameObject;
+			cloud.GetComponent<Cloud>().Manager = this;
 			// Pos is kept in cloud units, that is chunk position divided by Scale.
-			obj.GetComponent<Cloud>().Pos = pos / Scale;
-			obj.transform.localScale = new Vector3(Scale, 1, Scale);
+			cloud.GetComponent<Cloud>().Pos = pos / Scale;
+			cloud.transform.localScale = new Vector3(Scale, 1, Scale);
 			// Shifts the cloud back by half its size. For example, with Size 128 it moves 64 on x
 			// and z.
-			obj.transform.position = obj.transform.position - new Vector3(Size / 2f, 0, Size / 2f);
-			clouds[pos] = obj;
+			cloud.transform.position = cloud.transform.position - new Vector3(Size / 2f, 0, Size / 2f);
+			clouds[pos] = cloud;
 			yield break;
 		}
 		yield break;

@@ -387,10 +387,10 @@ public class Dll
         return Native.GetChunkActive(chunk);
     }
 
-    public void SetChunkActive(IntPtr chunk, int num)
+    public void SetChunkActive(IntPtr chunk, int active)
     {
 
-        Native.SetChunkActive(chunk, num);
+        Native.SetChunkActive(chunk, active);
     }
 
     public void GenerateCustomMesh(byte[] blocks, int sizeX, int sizeY, int sizeZ, DllLoader.GraphicReceiver receiver)
@@ -466,9 +466,9 @@ public class Dll
         Native.AddCurveKey(curve, keysTime, keysValue, keysInTangent, keysOutTangent);
     }
 
-    public void SetGeneratorNoise(int i, float f1)
+    public void SetGeneratorNoise(int i, float value)
     {
-        Native.SetGeneratorNoise(i, f1);
+        Native.SetGeneratorNoise(i, value);
     }
 
     /// <summary>
@@ -583,7 +583,7 @@ public class Dll
         public static extern int GetChunkActive(IntPtr chunk);
 
         [DllImport("mc", EntryPoint = "SetChunkActive")]
-        public static extern void SetChunkActive(IntPtr chunk, int num);
+        public static extern void SetChunkActive(IntPtr chunk, int active);
 
         [DllImport("mc", EntryPoint = "SetListener")]
         public static extern void SetListener(DllLoader.VoxelListener.BlockDelegate b, DllLoader.VoxelListener.WorldDelegate w, DllLoader.VoxelListener.ChunkDelegate c);
@@ -598,7 +598,7 @@ public class Dll
         public static extern void AddCurveKey(IntPtr curve, float time, float value, float inT, float outT);
 
         [DllImport("mc", EntryPoint = "SetGeneratorNoise")]
-        public static extern void SetGeneratorNoise(int i, float f1);
+        public static extern void SetGeneratorNoise(int i, float value);
 
 
         [DllImport("mc", EntryPoint = "GetMeshBounds")]

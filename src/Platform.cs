@@ -120,9 +120,9 @@ public class Platform
                 return android.CallStatic<bool>("IsVideoReady");
             };
 
-            SetNotification = delegate(bool flag)
+            SetNotification = delegate(bool enable)
             {
-                android.CallStatic("SetNotification", flag);
+                android.CallStatic("SetNotification", enable);
             };
 
             ShowMessage = delegate(string msg)

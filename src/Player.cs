@@ -348,9 +348,9 @@ public class Player : Creature, ISavable
                 }
     }
 
-    public void MoveToBuilidng(BuildingInstance obj)
+    public void MoveToBuilidng(BuildingInstance building)
     {
-        MoveToBuilidng(obj, 5);
+        MoveToBuilidng(building, 5);
     }
 
     public void MoveToBuilidng(BuildingInstance buildingInstance, int dist)

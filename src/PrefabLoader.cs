@@ -34,7 +34,7 @@ public class PrefabLoader : YcBehaviour
     {
     }
 
-    private GameObject obj;
+    private GameObject spawned;
 
     /// <summary>
     /// Spawns the prefab in place of this placeholder, copying its position, rotation, parent,
@@ -43,13 +43,13 @@ public class PrefabLoader : YcBehaviour
     protected override void Awake()
     {
         base.Awake();
-        obj = Instantiate(Prefab, transform.position, transform.rotation) as GameObject;
-        obj.name = Prefab.name;
-        obj.transform.parent = transform.parent;
-        obj.transform.localScale = transform.localScale;
+        spawned = Instantiate(Prefab, transform.position, transform.rotation) as GameObject;
+        spawned.name = Prefab.name;
+        spawned.transform.parent = transform.parent;
+        spawned.transform.localScale = transform.localScale;
 
-        obj.tag = tag;
-        obj.layer = gameObject.layer;
+        spawned.tag = tag;
+        spawned.layer = gameObject.layer;
     }
 
     public bool Active = true;
@@ -62,6 +62,6 @@ public class PrefabLoader : YcBehaviour
     {
         Destroy(gameObject);
         Console.WriteLine(gameObject.name);
-        obj.SetActiveRecursively(Active);
+        spawned.SetActiveRecursively(Active);
     }
 }

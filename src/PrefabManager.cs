@@ -48,9 +48,9 @@ public class PrefabManager : MonoBehaviour
 				// name match, so a plant with a match can collect it several times.
 				if(plant.ModelId.Count!=0 && plant.Projector)
 				{
-					NativeMesh.MeshInfo info = model.Mesh.Find(delegate (NativeMesh.MeshInfo obj) 
+					NativeMesh.MeshInfo info = model.Mesh.Find(delegate (NativeMesh.MeshInfo mesh) 
 						{
-						return obj.Name == "touying01" ;
+						return mesh.Name == "touying01" ;
 					});
 				
 					if(info!=null)
