@@ -7,21 +7,21 @@ public class GemDisplay : YcBehaviour
 	[MonoBean]
 	private Player player;
 	
-	private UILabel text;
+	private UILabel label;
 	
 	public void Start ()
 	{
-		text = GetComponent<UILabel>();
+		label = GetComponent<UILabel>();
 		// Subscribes before the first draw so no later change is missed; OnDestroy removes this
 		// handler.
 		player.Backpack.GemChanged += UpdateText;
 		UpdateText(player.Backpack.Gem);
 	}
 	
-	private void UpdateText(int num)
+	private void UpdateText(int gem)
 	{
 		// Appending an empty string turns the number into its decimal text.
-		text.text = num + string.Empty;
+		label.text = gem + string.Empty;
 	}
 
 	public void OnDestroy()

@@ -7,11 +7,11 @@ public class GoldDisplay : YcBehaviour
 	[MonoBean]
 	private Player player;
 
-	private UILabel text;
+	private UILabel label;
 
 	public void Start ()
 	{
-		text = GetComponent<UILabel>();
+		label = GetComponent<UILabel>();
 		// Subscribes before the first draw; OnDestroy must remove this same handler.
 		player.Backpack.GoldChanged += UpdateText;
 		UpdateText(player.Backpack.Gold);
@@ -20,7 +20,7 @@ public class GoldDisplay : YcBehaviour
 	private void UpdateText(int gold )
 	{
 		// Appending an empty string turns the number into its decimal text.
-		text.text = gold + string.Empty;
+		label.text = gold + string.Empty;
 	}
 
 	public void OnDestroy()

@@ -12,7 +12,7 @@ public class ItemCountDisplay : YcBehaviour
     [MonoBean]
     private Player player;
     private Item item;
-    private UILabel text;
+    private UILabel label;
 
     private bool _beforeStart = true;
 
@@ -53,7 +53,7 @@ public class ItemCountDisplay : YcBehaviour
                             FocusUpdate();
                             break;
                         case "Hand":
-                            text.text = string.Empty;
+                            label.text = string.Empty;
                             break;
                         case "Plant":
                         case "Animal":
@@ -64,7 +64,7 @@ public class ItemCountDisplay : YcBehaviour
                 }
                 else
                 {
-                    text.text = string.Empty;
+                    label.text = string.Empty;
                 }
             }
         }
@@ -79,19 +79,19 @@ public class ItemCountDisplay : YcBehaviour
             // label.
             if (target.Info.MetaInfoStr == Item.Info.MetaInfoStr)
             {
-                text.text = count + string.Empty;
+                label.text = count + string.Empty;
             }
         }
         else
         {
-            text.text = string.Empty;
+            label.text = string.Empty;
         }
     }
 
     public void Start()
     {
-        text = GetComponent<UILabel>();
-        text.text = string.Empty;
+        label = GetComponent<UILabel>();
+        label.text = string.Empty;
         // Start subscribes for an item set before it, as the setter does after it.
         if (Item != null && item.Info.Type == "Block")
         {
@@ -123,7 +123,7 @@ public class ItemCountDisplay : YcBehaviour
         }
         else
         {
-            text.text = String.Empty;
+            label.text = String.Empty;
         }
     }
 
@@ -133,12 +133,12 @@ public class ItemCountDisplay : YcBehaviour
         {
             if (item.Info.MetaInfo == id)
             {
-                text.text = count + string.Empty;
+                label.text = count + string.Empty;
             }
         }
         else
         {
-            text.text = string.Empty;
+            label.text = string.Empty;
         }
     }
 

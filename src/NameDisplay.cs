@@ -7,11 +7,11 @@ public class NameDisplay : YcBehaviour
 	[MonoBean]
 	private Player player;
 	
-	private UILabel text;
+	private UILabel label;
 	
 	public void Start ()
 	{
-		text = GetComponent<UILabel>();
+		label = GetComponent<UILabel>();
 		// Subscribes before the first draw; OnDestroy removes this handler.
 		player.NameChanged += UpdateText;
 		UpdateText(player.Name);
@@ -19,7 +19,7 @@ public class NameDisplay : YcBehaviour
 	
 	private void UpdateText(string str)
 	{
-		text.text = str;
+		label.text = str;
 	}
 
 	public void OnDestroy()
