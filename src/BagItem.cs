@@ -41,45 +41,44 @@ public class BagItem : YcBehaviour
             {
                 // For example, "12" becomes a block item with MetaInfo 12 and the container is
                 // named "Block-12".
-                var blockItem = new BlockItem {Info = {Type = "Block", MetaInfo = blockId}};
-                var item = blockItem;
+                var item = new BlockItem {Info = {Type = "Block", MetaInfo = blockId}};
                 obj.GetComponent<BagItem>().Container.Current = item;
                 obj.GetComponent<BagItem>().Container.name = "Block-" + type;
                 obj.GetComponent<BagItem>().Count.Item = item;
             }
             else
             {
-                var tmp = type.Split("-".ToCharArray());
+                var parts = type.Split("-".ToCharArray());
 
                 Item item = Item.Hand;
                 // Only an exact two-part split is used. "Foo" or "A-B-C" leave the item as the
                 // hand.
-                if (tmp.Length == 2)
+                if (parts.Length == 2)
                 {
-                    if (tmp[0] == "Animal")
+                    if (parts[0] == "Animal")
                     {
                         var animal = new AnimalItem();
-                        animal.Info.Type = tmp[0];
-                        animal.Info.MetaInfoStr = tmp[1];
+                        animal.Info.Type = parts[0];
+                        animal.Info.MetaInfoStr = parts[1];
                         item = animal;
                     }
-                    else if (tmp[0] == "Plant")
+                    else if (parts[0] == "Plant")
                     {
                         Debuger.Log(_prefabManager);
                         // The plant is looked up by name. If no plant matches, the item stays the
                         // hand.
-                        var plants = _prefabManager.Plants.Find(plant => plant.Name == tmp[1]);
+                        var plant = _prefabManager.Plants.Find(p => p.Name == parts[1]);
 
 
-                        if (plants != null)
+                        if (plant != null)
                         {
                             item = new PlantItem
                             {
                                 Info = new Item.ItemInfo
                                 {
-                                    Type = tmp[0],
-                                    MetaInfo = plants.Id,
-                                    MetaInfoStr = tmp[1]
+                                    Type = parts[0],
+                                    MetaInfo = plant.Id,
+                                    MetaInfoStr = parts[1]
                                 }
                             };
                         }
@@ -87,8 +86,8 @@ public class BagItem : YcBehaviour
                     else
                     {
                         item = new Item();
-                        item.Info.Type = tmp[0];
-                        item.Info.MetaInfoStr = tmp[1];
+                        item.Info.Type = parts[0];
+                        item.Info.MetaInfoStr = parts[1];
                     }
                 }
 

@@ -67,13 +67,13 @@ public class BlockBuyDialog : YcBehaviour
         {
             TimeSpan span;
             span = new TimeSpan();
-            DateTime t2 =DateTime.Now;
+            DateTime now =DateTime.Now;
 
             // The wait shows 0h 0m 0s once the fill time has passed. Days are not shown, so a
             // 26-hour wait reads 2h.
-            if (backpack.GetBlockFillTime(_item.Info.MetaInfo) > t2)
+            if (backpack.GetBlockFillTime(_item.Info.MetaInfo) > now)
             {
-                span = backpack.GetBlockFillTime(_item.Info.MetaInfo) - t2;
+                span = backpack.GetBlockFillTime(_item.Info.MetaInfo) - now;
             }
 
             Rest.text = string.Format("WAIT:  [00ff00]{0}h {1}m {2}s[-]", span.Hours, span.Minutes, span.Seconds);

@@ -55,8 +55,8 @@ public class BuildingDetail : Libs.YcBehaviour
         {
             // The lock state is re-read every frame and applied through both scale and active
             // state.
-            var lockk = _manager.IsLock(Current);
-            if (lockk)
+            var locked = _manager.IsLock(Current);
+            if (locked)
             {
                 Lock.transform.localScale = UnityEngine.Vector3.one;
                 Unlock.transform.localScale = UnityEngine.Vector3.zero;
@@ -66,8 +66,8 @@ public class BuildingDetail : Libs.YcBehaviour
                 Lock.transform.localScale = UnityEngine.Vector3.zero;
                 Unlock.transform.localScale = UnityEngine.Vector3.one;
             }
-            Lock.SetActiveRecursively(lockk);
-            Unlock.SetActiveRecursively(!lockk);
+            Lock.SetActiveRecursively(locked);
+            Unlock.SetActiveRecursively(!locked);
         }
         else
         {

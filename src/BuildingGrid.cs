@@ -84,7 +84,7 @@ public class BuildingGrid : Libs.YcBehaviour
         {
             foreach (var buildingSpot in buildingSpots)
             {
-                var flag = buildingSpot.Building.BuildingType == BuildingFilter.Current;
+                var show = buildingSpot.Building.BuildingType == BuildingFilter.Current;
                 
                 if (buildingSpot.Building.BuildingType == "Guide")
                 {
@@ -93,16 +93,16 @@ public class BuildingGrid : Libs.YcBehaviour
                 {
                     if (BuildingFilter.Current == "ALL")
                     {
-                        flag = true;
+                        show = true;
                     }
 
-                    if (flag)
+                    if (show)
                     {
                         buildingSpot.UpdateView();
                     }
                     // Nodes that do not match are deactivated; only shown nodes refresh their
                     // view.
-                    buildingSpot.gameObject.SetActiveRecursively(flag);
+                    buildingSpot.gameObject.SetActiveRecursively(show);
                 }
                 
             }

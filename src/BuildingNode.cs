@@ -98,17 +98,17 @@ public class BuildingNode : YcBehaviour
 				else
 				{
 					Gain.alignment = NGUIText.Alignment.Left;
-					string s1 = string.Empty;
+					string goldText = string.Empty;
 					if (_building.GainGold != 0)
 					{
-						s1 = string.Format("[gold][sub]+{0}[/sub]\n", _building.GainGold);
+						goldText = string.Format("[gold][sub]+{0}[/sub]\n", _building.GainGold);
 					}
-					string s2 = string.Empty;
+					string expText = string.Empty;
 					if (_building.GainExp != 0)
 					{
-						s2 = string.Format("[xp][sub]+{0}[/sub]", _building.GainExp);
+						expText = string.Format("[xp][sub]+{0}[/sub]", _building.GainExp);
 					}
-					Gain.text = s1 + s2;
+					Gain.text = goldText + expText;
 				}
 			}
 			if (BuildingCount != null)

@@ -22,20 +22,20 @@ public class BuildingPanelButton : YcBehaviour
 	/// </summary>
 	void UpdateNum()
 	{
-		int c = 0;
+		int count = 0;
 		for (int i = 0; i < _manager.Repertory.Buildings.Count; i++)
 		{
 			var building = _manager.Repertory.Buildings[i];
 			if (building.Level <= _player.Level)
 			{
-				string _new = building.BuildingName + "_New";
-				if (Pref.GetInt(_new, 0) == 0)
+				string newKey = building.BuildingName + "_New";
+				if (Pref.GetInt(newKey, 0) == 0)
 				{
-					++c;
+					++count;
 				}
 			}
 		}
-		Pref.SetInt("NewBuilding", c);
+		Pref.SetInt("NewBuilding", count);
 	}
 	void Update()
 	{

@@ -35,7 +35,7 @@ public class BuildingStateDisplay : Libs.YcBehaviour {
 
     public void UpdateHelper()
     {
-        bool deActive = true;
+        bool show = true;
         // A Lock with an empty name counts as no lock, and the nearest site is used.
         if (Lock == null || string.IsNullOrEmpty(Lock.Name))
         {
@@ -43,31 +43,31 @@ public class BuildingStateDisplay : Libs.YcBehaviour {
             if (manager.NearBuilding != null && manager.NearBuilding.Bounds.SqrDistance(player.Position) < MaxDist)
             {
                 {
-                    var temp = manager.NearBuilding;
+                    var near = manager.NearBuilding;
                     // The repertory is looked up only when the nearest site changes.
-                    if (current != temp)
+                    if (current != near)
                     {
-                        current = temp;
+                        current = near;
 
-                        building = manager.Repertory[temp.Name];
+                        building = manager.Repertory[near.Name];
                     }
 
-                    if (temp != null)
+                    if (near != null)
                     {
                         int total = building.Count;
                         // Placed blocks are total minus remaining: 200 total, 50 left shows 150 /
                         // 200 and a 0.75 bar.
-                        int cur = building.Count - temp.RestBlocks;
+                        int cur = building.Count - near.RestBlocks;
                         TotalBlock.text = string.Format("{0} / {1}", cur, total);
                         ProgressBar.value = (float)cur / (float)total;
-                        FinishCost.text = temp.FastBuildCost.ToString();
+                        FinishCost.text = near.FastBuildCost.ToString();
                     }
                 }
             }
             else
             {
-                // deActive goes straight to SetActiveRecursively, so false hides the display.
-                deActive = false;
+                // show goes straight to SetActiveRecursively, so false hides the display.
+                show = false;
             }
         }
         else
@@ -94,7 +94,7 @@ public class BuildingStateDisplay : Libs.YcBehaviour {
                     }
                 }
         }
-        gameObject.SetActiveRecursively(deActive);
+        gameObject.SetActiveRecursively(show);
     }
 
 }

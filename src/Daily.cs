@@ -138,8 +138,8 @@ public class Daily : YcBehaviour, ISavable
                 AddItem(Infos[Today].Target, Infos[Today].Count);
                 break;
             case 6:
-                var pT = Pref.GetInt("Daily7", 0);
-                if (pT % 2 == 0)
+                var daily7 = Pref.GetInt("Daily7", 0);
+                if (daily7 % 2 == 0)
                 {
                     AddItem("gem", 100);
                     Save();

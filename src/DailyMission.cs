@@ -175,8 +175,8 @@ public class DailyMission : MonoBehaviour {
     void Update() {
         // The countdown targets the next local midnight; for example at 21:30:00 it shows 2h 30m
         // 0s.
-        System.DateTime nowDate = System.DateTime.Today.AddDays (1);
-        System.TimeSpan delta = nowDate - System.DateTime.Now;
+        System.DateTime midnight = System.DateTime.Today.AddDays (1);
+        System.TimeSpan delta = midnight - System.DateTime.Now;
         refreshTime.text = string.Format ("REFRESH: {0}h {1}m {2}s", delta.Hours, delta.Minutes, delta.Seconds);
     }
 

@@ -37,10 +37,10 @@ public class FPSDisplay : YcBehaviour {
         if (skip % 5 == 0) {
             _drawcall = 0;
             _vertexCount = 0;
-            foreach (var c in transform.root.GetComponentsInChildren<MeshRenderer>()) {
-                if (c.isVisible) {
+            foreach (var meshRenderer in transform.root.GetComponentsInChildren<MeshRenderer>()) {
+                if (meshRenderer.isVisible) {
                     _drawcall++;
-                    _vertexCount += c.GetComponent<MeshFilter>().mesh.vertexCount;
+                    _vertexCount += meshRenderer.GetComponent<MeshFilter>().mesh.vertexCount;
                 }
             }
         }

@@ -36,7 +36,7 @@ public class HoldNotifiy : YcBehaviour
 		{
 			return;
 		}
-		bool found = true;
+		bool hide = true;
 
 		for (int i=0;i<hits.Length;i++)
 		{
@@ -65,13 +65,13 @@ public class HoldNotifiy : YcBehaviour
 			
 			// Only blocks that are either transparent and unwalkable together, or added and not
 			// walkable, can be held.
-			var flag = block.HasFlag(BlockState.TransParent | BlockState.Unwalkable);
-			flag |= block.HasFlag(BlockState.Add) && !block.HasFlag(BlockState.Walkable);
+			var holdable = block.HasFlag(BlockState.TransParent | BlockState.Unwalkable);
+			holdable |= block.HasFlag(BlockState.Add) && !block.HasFlag(BlockState.Walkable);
 
-			if (flag)
+			if (holdable)
 			{
 				// A holdable block was hit, so the indicator is not hidden after the loop.
-				found = false;
+				hide = false;
 				if (_controller.CurrentTouch!=null)
 				{
 					// The first frame of a touch records the start time, the block and the touch
@@ -123,7 +123,7 @@ public class HoldNotifiy : YcBehaviour
 				}
 			}	
 		}
-		if (found)
+		if (hide)
 		{
 			Display.SetActiveRecursively(false);
 		}

@@ -87,8 +87,8 @@ public class InitDailyMission : MonoBehaviour {
             } else if (rewardType == 3) {
                 // Requires animalManager to list at least one animal, or the index below is out of
                 // range.
-                int rewardNum = Random.Range(0, animalManager.animals.Count);
-                Pref.SetString ("RewardIcon" + index, animalManager.animals[rewardNum]);
+                int animalIndex = Random.Range(0, animalManager.animals.Count);
+                Pref.SetString ("RewardIcon" + index, animalManager.animals[animalIndex]);
                 Pref.SetInt ("RewardNum" + index, 1);
             }
         } else if (taskIndex == 1) {
@@ -118,8 +118,8 @@ public class InitDailyMission : MonoBehaviour {
                 Pref.SetString ("RewardIcon" + index, GetRandBuildingName());
                 Pref.SetInt ("RewardNum" + index, 1);
             } else if (rewardType == 3) {
-                int rewardNum = Random.Range(0, animalManager.animals.Count);
-                Pref.SetString ("RewardIcon" + index, animalManager.animals[rewardNum]);
+                int animalIndex = Random.Range(0, animalManager.animals.Count);
+                Pref.SetString ("RewardIcon" + index, animalManager.animals[animalIndex]);
                 Pref.SetInt ("RewardNum" + index, 1);
             }
         } else if (taskIndex == 2) {
@@ -141,8 +141,8 @@ public class InitDailyMission : MonoBehaviour {
                 Pref.SetString ("RewardIcon" + index, GetRandBuildingName());
                 Pref.SetInt ("RewardNum" + index, 1);
             } else if (rewardType == 3) {
-                int rewardNum = Random.Range(0, animalManager.animals.Count);
-                Pref.SetString ("RewardIcon" + index, animalManager.animals[rewardNum]);
+                int animalIndex = Random.Range(0, animalManager.animals.Count);
+                Pref.SetString ("RewardIcon" + index, animalManager.animals[animalIndex]);
                 Pref.SetInt ("RewardNum" + index, 1);
             }
         }

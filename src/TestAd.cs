@@ -30,10 +30,10 @@ public class TestAd : MonoBehaviour {
     SetBtnColor(Platform.IsVideoReady.Invoke());
   }
   
-  void SetBtnColor(bool b)
+  void SetBtnColor(bool ready)
   {
-    status = b;
-    Color color = b? Color.white: Color.gray;
+    status = ready;
+    Color color = ready? Color.white: Color.gray;
     // Only direct children are tinted, one widget type each, checked sprite first, then label,
     // then texture.
     foreach (Transform tf in this.transform) {

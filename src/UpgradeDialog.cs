@@ -84,28 +84,28 @@ public class UpgradeDialog : Libs.YcBehaviour
         }
         Grid.GetChildList().Clear();
 
-        // c counts buildings unlocked at exactly this level.
+        // newCount counts buildings unlocked at exactly this level.
         bool hasValue = false;
-        int c = 0;
+        int newCount = 0;
         for (int i = 0; i < _manager.Repertory.Buildings.Count; i++) {
             BuildingInfo info = _manager.Repertory.Buildings[i];
             if (info.Level == _player.Level) {
                 var quickView = Instantiate(QuickView) as GameObject;
 
                 quickView.GetComponent<BuildQuickView>().BuildingName = info.BuildingName;
-                var dsv = quickView.AddComponent<UIDragScrollView>();
-                dsv.scrollView = ScrollView;
+                var dragScrollView = quickView.AddComponent<UIDragScrollView>();
+                dragScrollView.scrollView = ScrollView;
 
                 Grid.AddChild(quickView.transform);
                 quickView.transform.localScale = Vector3.one;
                 hasValue = true;
-                c ++;
+                newCount ++;
             }
         }
 
         if (!ActiveAllPreload.IsPreload) {
             // Stored for the new-building count, but not while preloading.
-            Pref.SetInt("NewBuilding", c);
+            Pref.SetInt("NewBuilding", newCount);
         }
 
         Grid.Reposition();
