@@ -310,7 +310,7 @@ public class Guide : YcBehaviour
             Player.StartCoroutine(CheckFinish(instance));
 
             Circle.transform.position = new Vector3(instance.Bounds.center.x, 3, instance.Bounds.center.z);
-            Circle.GetComponent<SphereCollider>().radius = 4;
+            Circle.GetComponent<SphereCollider>().radius = Radius;
         }
         
         IEnumerator CheckFinish(BuildingInstance instance)
@@ -388,7 +388,7 @@ public class Guide : YcBehaviour
             Player.StartCoroutine(CheckFinish(instance));
 
             Circle.transform.position = new Vector3(instance.Bounds.center.x, 3, instance.Bounds.center.z);
-            Circle.GetComponent<SphereCollider>().radius = 4;
+            Circle.GetComponent<SphereCollider>().radius = Radius;
 
             // Marks this building as free for the quick-finish step.
             instance.Free = true;
