@@ -6,9 +6,9 @@ using Debuger = MyDebuger.Debuger;
 
 public class PanelBack : MonoBehaviour
 {
-	public static void Clean(GameObject obj)
+	public static void Clean(GameObject panel)
 	{
-		Panels = new Stack<GameObject>(Panels.Where(p => p != obj).Reverse());
+		Panels = new Stack<GameObject>(Panels.Where(p => p != panel).Reverse());
 	}
 
 	/// <summary>
@@ -24,10 +24,10 @@ public class PanelBack : MonoBehaviour
 	        return;
 	    }
 
-	    GameObject obj = Panels.Pop();
-	    Debuger.Log(string.Format("Back {0}, PanelCount:{1}", obj.gameObject.name, Panels.Count));
+	    GameObject panel = Panels.Pop();
+	    Debuger.Log(string.Format("Back {0}, PanelCount:{1}", panel.name, Panels.Count));
 	    // Hides the panel without putting it back on the stack.
-	    obj.SetActiveRecursively(false);
+	    panel.SetActiveRecursively(false);
 	}
 
 	// Use this for initialization

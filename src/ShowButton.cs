@@ -34,25 +34,25 @@ public class ShowButton : MonoBehaviour
     /// </summary>
     public void Show()
     {
-        GameObject obj;
+        GameObject target;
 
         // A non-empty ObjectName takes priority over the Object field.
-        if (string.IsNullOrEmpty(ObjectName)) obj = Object;
+        if (string.IsNullOrEmpty(ObjectName)) target = Object;
         else
         {
             // GameObject.Find only returns active objects, so an inactive target is looked up by
             // its name among all objects.
-            obj = GameObject.Find(ObjectName) ?? (GameObject) System.Array.Find(Resources.FindObjectsOfTypeAll(typeof(GameObject)), o => o.name == ObjectName);
-            Debuger.Log(ObjectName + obj.ToString());
+            target = GameObject.Find(ObjectName) ?? (GameObject) System.Array.Find(Resources.FindObjectsOfTypeAll(typeof(GameObject)), o => o.name == ObjectName);
+            Debuger.Log(ObjectName + target.ToString());
         }
 
-        obj.SetActiveRecursively(true);
+        target.SetActiveRecursively(true);
 
         if (!string.IsNullOrEmpty(ParentName))
         {
             // Reparenting happens after activation; the named parent must likewise be active and
             // findable.
-            obj.transform.parent = GameObject.Find(ParentName).transform;
+            target.transform.parent = GameObject.Find(ParentName).transform;
         }
     }
 }
