@@ -59,7 +59,7 @@ public class BuildingStateDisplay : Libs.YcBehaviour {
                         // 200 and a 0.75 bar.
                         int cur = building.Count - near.RestBlocks;
                         TotalBlock.text = string.Format("{0} / {1}", cur, total);
-                        ProgressBar.value = (float)cur / (float)total;
+                        ProgressBar.value = (float)cur / total;
                         FinishCost.text = near.FastBuildCost.ToString();
                     }
                 }
@@ -82,7 +82,7 @@ public class BuildingStateDisplay : Libs.YcBehaviour {
                     int total = building.Count;
                     int cur = building.Count - current.RestBlocks;
                     TotalBlock.text = string.Format("{0} / {1}", cur, total);
-                    ProgressBar.value = (float)cur / (float)total;
+                    ProgressBar.value = (float)cur / total;
                     // Free sites always show a cost of 0.
                     if (current.Free)
                     {

@@ -81,16 +81,15 @@ public class GameJoystick : MonoBehaviour
 
         Camera cam = touch.pressedCam;
         Vector3 pos = cam.ScreenToWorldPoint(touch.pos);
-        Vector3 temp = pos;
 
         // Keeps the knob within Radis, scaled by the knob's x scale, from the base: a radius of 50
         // at scale 0.01 clamps at 0.5 world units.
-        if (Vector3.Distance(temp, Bottom.position) > Radis * Top.lossyScale.x)
+        if (Vector3.Distance(pos, Bottom.position) > Radis * Top.lossyScale.x)
         {
-            temp = (temp - Bottom.position).normalized * Radis * Top.lossyScale.x + Bottom.position;
+            pos = (pos - Bottom.position).normalized * Radis * Top.lossyScale.x + Bottom.position;
         }
 
-        Top.position = temp;
+        Top.position = pos;
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine;
 
 /// <summary>
 /// Copies only the target's yaw, keeping this object upright.

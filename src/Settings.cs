@@ -87,8 +87,7 @@ public class Settings : MonoBehaviour
 	public static float CalcSensitivity(float value)
 	{
 		// Maps 0..1 onto 0.85..1.15; 0.5 gives 1.
-		float convert = ((value - 0.5f) * 0.3f) +1;
-		return convert;
+		return ((value - 0.5f) * 0.3f) +1;
 	}
 /// <summary>
 /// Largest view distance, in chunks, for each compute level.
