@@ -41,9 +41,9 @@ namespace UnityEngine
         public static float Angle(Vector3 from, Vector3 to) { return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg; }
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
         {
-            float num = Dot(onNormal, onNormal);
-            if (num < Mathf.Epsilon) return zero;
-            return onNormal * Dot(vector, onNormal) / num;
+            float sqrMag = Dot(onNormal, onNormal);
+            if (sqrMag < Mathf.Epsilon) return zero;
+            return onNormal * Dot(vector, onNormal) / sqrMag;
         }
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) { return vector - Project(vector, planeNormal); }
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) { return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector; }
