@@ -328,7 +328,7 @@ namespace UnityEngine
         }
 
         // ---- typed input ----
-        /// <summary>Carries out one typed command (PLAN: click, press, release, drag, key, keyup, touch, hold, type, wait, show, quit), then lets a frame pass.</summary>
+        /// <summary>Carries out one typed command (click, press, release, drag, key, keyup, touch, hold, type, wait, show, quit), then lets a frame pass.</summary>
         public static void Execute(string line)
         {
             var parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
