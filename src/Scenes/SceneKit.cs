@@ -92,8 +92,7 @@ namespace Scenes
 
         public static AudioClip Clip(string name)
         {
-            var clip = AudioClip.Create(name, 4410, 1, 44100, false, false);
-            return clip;
+            return AudioClip.Create(name, 4410, 1, 44100, false, false);
         }
 
         public static AnimationClip Anim(string name)

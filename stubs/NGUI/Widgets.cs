@@ -235,7 +235,7 @@ public static class NGUITools
 {
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
-        var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        var go = UnityEngine.Object.Instantiate(prefab);
         if (parent != null)
         {
             go.transform.parent = parent.transform;
