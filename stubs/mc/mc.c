@@ -567,9 +567,9 @@ EXPORT int GetChunkActive(void *chunk) {
     return c ? c->active : 0;
 }
 
-EXPORT void SetChunkActive(void *chunk, int num) {
+EXPORT void SetChunkActive(void *chunk, int active) {
     Chunk *c = chunk;
-    if (c) c->active = num;
+    if (c) c->active = active;
 }
 
 EXPORT int GetChunkReady(void *chunk) {
