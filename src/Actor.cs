@@ -82,8 +82,7 @@ public class Actor : YcBehaviour
 	
 	public virtual void UpdatePosition()
 	{
-		Vector3i vector = GameUtils.ObjectToWorld(transform.position);
-		Position = vector;
+		Position = GameUtils.ObjectToWorld(transform.position);
 		Info.Position = transform.position;
 		Info.Rotation = transform.rotation;
 	}
