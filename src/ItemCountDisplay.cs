@@ -92,19 +92,10 @@ public class ItemCountDisplay : YcBehaviour
     {
         label = GetComponent<UILabel>();
         label.text = string.Empty;
-        // Start subscribes for an item set before it, as the setter does after it.
-        if (Item != null && item.Info.Type == "Block")
-        {
-            player.Backpack.BlockCountChanged += UpdateBlockCount;
-            FocusUpdate();
-        }
-        else if (Item != null && (item.Info.Type == "Plant" || item.Info.Type == "Animal"))
-        {
-            player.Backpack.ItemCountChanged += UpdateItemCount;
-            FocusUpdate();
-        }
-        // From here on the Item setter handles subscriptions itself.
+        // From here on the Item setter handles subscriptions itself, starting with an item set
+        // before Start.
         _beforeStart = false;
+        Item = item;
     }
 
     public void FocusUpdate()
@@ -144,14 +135,8 @@ public class ItemCountDisplay : YcBehaviour
 
     public void OnDestroy()
     {
-        if (Item != null && item.Info.Type == "Block")
-        {
-            player.Backpack.BlockCountChanged -= UpdateBlockCount;
-        }
-        else if (Item != null && (item.Info.Type == "Plant" || item.Info.Type == "Animal"))
-        {
-            player.Backpack.ItemCountChanged -= UpdateItemCount;
-        }
+        // Setting no item removes the handler that the current item's type added.
+        Item = null;
     }
 
 	#endregion
